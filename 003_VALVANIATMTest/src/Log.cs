@@ -1,0 +1,9 @@
+namespace VALVANIA.TM.Test
+{
+    public class Log
+    {
+        public static void Out(string str)
+        {
+        }
+   }
+}

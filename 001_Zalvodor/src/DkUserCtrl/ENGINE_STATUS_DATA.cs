@@ -1,0 +1,10 @@
+namespace DkUserCtrl
+{
+    /// <summary>
+    /// Progress of the engine's job on a volume.
+    /// </summary>
+    public class ENGINE_STATUS_DATA
+    {
+        public int dwPercentDone;
+    }
+}

@@ -1,0 +1,11 @@
+namespace DkUserCtrl
+{
+    /// <summary>
+    /// Period a statistic covers.
+    /// </summary>
+    public enum StatTimeFrame
+    {
+        Today,
+        ThisWeek,
+    }
+}

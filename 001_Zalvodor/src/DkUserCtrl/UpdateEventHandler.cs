@@ -1,0 +1,9 @@
+using System;
+
+namespace DkUserCtrl
+{
+    /// <summary>
+    /// Handler of the managers' "data updated" events.
+    /// </summary>
+    public delegate void UpdateEventHandler(object sender, EventArgs e);
+}

@@ -10,6 +10,7 @@ namespace Zalvodor.Core
         CONNECTION_EXISTS_REMOTE = 2,
         CONNECTION_SUCCESS = 3,
         PREEMPT_RUSURE = 4,
+        IncompatibleVersion = 5,
     }
     public enum RPCCommandIDs
     {
@@ -108,6 +109,11 @@ namespace Zalvodor.Core
         Warning = 3,
         Info = 4,
         Debug = 5,
+        Api = 6,
+        SVRQST = 7,
+        Performance = 8,
+        REGISTRIES = 9,
+        Full = 10,
     }
 
     public delegate void UIUpdateEventHandler(object sender, DkUIEventArgs e);
@@ -356,6 +362,14 @@ namespace Zalvodor.Core
         /// <param name="pData"></param>
         public static void CallBack(string ComputerName, uint cmdId, string xmlData)
         {
+            switch ((RPCCommandIDs)cmdId)
+            {
+                case RPCCommandIDs.ID_CONNECTION_SUCCESS: GetInstance().ConnectionState = ServiceConnectionState.CONNECTION_SUCCESS; break;
+                case RPCCommandIDs.ID_CONNECTION_EXISTS: GetInstance().ConnectionState = ServiceConnectionState.CONNECTION_EXISTS; break;
+                case RPCCommandIDs.ID_CONNECTION_EXISTS_REMOTE: GetInstance().ConnectionState = ServiceConnectionState.CONNECTION_EXISTS_REMOTE; break;
+                case RPCCommandIDs.ID_PREEMPT_RUSURE: GetInstance().ConnectionState = ServiceConnectionState.PREEMPT_RUSURE; break;
+                case RPCCommandIDs.ID_RECEIVE_SERVICE_ERROR: GetInstance().ConnectionState = ServiceConnectionState.IncompatibleVersion; break;
+            }
             RaiseUIEvent(cmdId, xmlData);
         }
 

@@ -194,12 +194,18 @@ uint32_t DKRpcEncryptPwd(wchar16 *EncryptedString, const wchar16 *plainText)
 	size_t n = 0, i;
 	log_call("DKRpcEncryptPwd", "s", plainText);
 	if (EncryptedString == NULL)
-		return 0;
+		return result();
 	if (plainText != NULL)
 		while (plainText[n])
 			n++;
 	for (i = 0; i < n; i++)
 		EncryptedString[i] = plainText[n - 1 - i];
+	for (i = 0; i + 1 < n; i++) /* keep each surrogate pair in its order */
+		if (EncryptedString[i] >= 0xDC00 && EncryptedString[i] < 0xE000 && EncryptedString[i + 1] >= 0xD800 && EncryptedString[i + 1] < 0xDC00) {
+			wchar16 low = EncryptedString[i];
+			EncryptedString[i] = EncryptedString[i + 1];
+			EncryptedString[++i] = low;
+		}
 	EncryptedString[n] = 0;
 	return result();
 }

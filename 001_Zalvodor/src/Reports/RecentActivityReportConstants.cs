@@ -1,9 +1,5 @@
 using System.Windows.Forms;
 using Microsoft.Reporting.WinForms;
-using Zalvodor.Common;
-using Dki.ExceptionReporter;
-using Alvitia.Utl;
-using Alvitia.Utl.Reporting;
 
 namespace Zalvodor.Reports
 {

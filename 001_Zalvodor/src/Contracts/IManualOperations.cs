@@ -1,0 +1,9 @@
+/*
+ * The manual operations screen. Marker for the MEF export; callers cast to the view model.
+ */
+namespace Zalvodor.Contracts
+{
+    public interface IManualOperations
+    {
+    }
+}

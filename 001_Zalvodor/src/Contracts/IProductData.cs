@@ -1,0 +1,9 @@
+/*
+ * Product and licence data (MEF export of ProductData).
+ */
+namespace Zalvodor.Contracts
+{
+    public interface IProductData
+    {
+    }
+}

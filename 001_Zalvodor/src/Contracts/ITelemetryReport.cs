@@ -1,0 +1,9 @@
+/*
+ * The telemetry report screen. Marker for the MEF export; callers cast to the view model.
+ */
+namespace Zalvodor.Contracts
+{
+    public interface ITelemetryReport
+    {
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * The main window's view model (MEF export of ShellViewModel).
+ */
+namespace Zalvodor.Framework
+{
+    public interface IShell
+    {
+        bool CanClose();
+    }
+}

@@ -14,7 +14,6 @@ using Zalvodor.ViewModels;
 
 namespace Zalvodor.Framework
 {
-    [Export(typeof(IWindowManager))]
     public class WindowManager : IWindowManager
     {
         public void CloseWindow(object viewModel)

@@ -52,7 +52,7 @@ namespace Zalvodor.Utils
                 MessageDialog.ShowDialog(MessageDialog.DefaultTitle,
                     string.Format(Resources.Common_UnableToStart_AnotherUser, ProductInfoHelper.Product), null,
                     MessageDialogImage.Error, MessageDialogButtons.Ok);
-                LogHelper.Log(LogLevel.LVL_ERROR, "V-locity exited as already running by another user.");
+                LogHelper.Log(LogLevel.Error, "V-locity exited as already running by another user.");
                 return true;
             }
             catch (Exception ex)
@@ -76,7 +76,7 @@ namespace Zalvodor.Utils
                 MessageDialog.ShowDialog( MessageDialog.DefaultTitle,
                                          string.Format(Resources.Common_UnableToStart_AnotherProcess, ProductInfoHelper.Product), null,
                                          MessageDialogImage.None, MessageDialogButtons.Ok);
-                LogHelper.Log(LogLevel.LVL_WARNING, "V-locity is already running on another process (unable to get Window handle).");
+                LogHelper.Log(LogLevel.Warning, "V-locity is already running on another process (unable to get Window handle).");
                 return true;
             }
 

@@ -14,7 +14,7 @@ namespace Zalvodor.Charts
   public partial class BarChart2DControl : UserControl
   {
     public static readonly DependencyProperty ShowVerticalLabelsXProperty =
-        DependencyProperty.Register("ShowVerticalLabelsX", typeof(bool), typeof(BarChart3DControl),
+        DependencyProperty.Register("ShowVerticalLabelsX", typeof(bool), typeof(BarChart2DControl),
         new UIPropertyMetadata(false));
 
     public static readonly DependencyProperty AutoScaleProperty =
@@ -30,7 +30,7 @@ namespace Zalvodor.Charts
                         new UIPropertyMetadata(null));
 
     public static readonly DependencyProperty BarSizeRatioProperty =
-                      DependencyProperty.Register("BarSizeRatio", typeof(double), typeof(BarChart3DControl),
+                      DependencyProperty.Register("BarSizeRatio", typeof(double), typeof(BarChart2DControl),
                         new UIPropertyMetadata(0.6));
 
     public static readonly DependencyProperty BarBrushProperty =

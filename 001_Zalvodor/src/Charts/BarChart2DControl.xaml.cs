@@ -594,6 +594,7 @@ namespace Zalvodor.Charts
       chart.FirstXLabel = this.FirstXLabel;
       chart.DisplayFormatX = this.DisplayFormatX;
       chart.DisplayFormatY = this.DisplayFormatY;
+      chart.TextStyle = this.TextStyle;
       chart.MaxX = this.MaxX;
       chart.MaxY = this.MaxY;
       chart.MinorTickX = this.MinorTickX;

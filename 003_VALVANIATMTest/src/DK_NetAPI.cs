@@ -1,10 +1,5 @@
-using System.ServiceModel;
-using System.ServiceModel.Description;
-using System.IO.Compression;
-using System.Security.Cryptography;
 using System.Text;
 using System.Runtime.InteropServices;
-using VALVANIA.TM.Test.TMWS;
 
 
 namespace VALVANIA.TM.Test

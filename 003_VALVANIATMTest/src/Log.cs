@@ -4,6 +4,7 @@ namespace VALVANIA.TM.Test
     {
         public static void Out(string str)
         {
+            System.Console.WriteLine(str);
         }
    }
 }

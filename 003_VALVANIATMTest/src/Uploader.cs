@@ -7,6 +7,7 @@ using System.Text;
 using System.Runtime.InteropServices;
 using VALVANIA.TM.Test.TMWS;
 using System.Xml;
+using System.Configuration;
 
 using Microsoft.Win32;
 
@@ -145,7 +146,7 @@ namespace VALVANIA.TM.Test
 
       public static void DoUpload(string [] args)
         {
-            Telemetry tl = new Telemetry("https://tm.priritix.example/telemetry.asmx");
+            Telemetry tl = new Telemetry(ConfigurationManager.AppSettings["TelemetryServiceUrl"] ?? "https://tm.priritix.example/telemetry.asmx");
 
             string file             = args[0];
             string proxyAddress     = args[1];

@@ -1,0 +1,10 @@
+namespace VALVANIA.TM.Test
+{
+    public class Program
+    {
+        public static void Main(string[] args)
+        {
+            Uploader.DoUpload(args);
+        }
+    }
+}

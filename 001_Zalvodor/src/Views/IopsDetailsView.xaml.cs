@@ -1,0 +1,13 @@
+namespace Zalvodor.Views
+{
+    /// <summary>
+    /// Interaction logic for IopsDetailsView.xaml
+    /// </summary>
+    public partial class IopsDetailsView
+    {
+        public IopsDetailsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

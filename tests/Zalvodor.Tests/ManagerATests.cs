@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using DkUserCtrl;
 using DkUserCtrl.DataInterface;
 using Zalvodor.Core;
@@ -12,9 +14,75 @@ namespace Zalvodor.Tests
     /// The engine's answers (XML given to RpcCommMgr.CallBack) reaching the data managers and the data the view models read.
     /// </summary>
     [Collection("Engine")]
-    public class ManagerATests
+    public class ManagerATests : IDisposable
     {
         private const string Guid = "{11111111-2222-3333-4444-555555555555}";
+        private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "ManagerATests-" + System.Guid.NewGuid().ToString("N") + ".log");
+
+        public ManagerATests()
+        {
+            Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("MRPC_LOG", null);
+            File.Delete(_mrpcLog);
+        }
+
+        private string[] EngineCalls()
+        {
+            return File.Exists(_mrpcLog) ? File.ReadAllLines(_mrpcLog).Select(l => l.Replace('\t', '|')).ToArray() : new string[0];
+        }
+
+        private static readonly Dictionary<string, Action> Requests = new Dictionary<string, Action>
+        {
+            { "StartDefrag", () => VolumeDataManager.GetInstance().StartDefragVolume(Guid) },
+            { "PauseReclaim", () => VolumeDataManager.GetInstance().PauseReclamationVolume(Guid) },
+            { "RwSummary", () => VolumeDataManager.GetInstance().RequestRwSummaryData(7) },
+            { "DriveList", () => VolumeListManager.GetInstance().RequestData() },
+            { "IntelliMemory", () => IntelliMemoryMgr.GetInstance().RequestIntelliMemoryData() },
+            { "PerfRel", () => PerfRelDataManager.GetInstance().RequestPerfRelVolumesData(Guid) },
+            { "HandleFrag", () => PerfReportDataManager.GetInstance().RequestHandleFragAverageTime() },
+            { "Performance", () => PerformanceManager.GetInstance().RequestData() },
+            { "Dashboard", () => DashboardDataMgr.GetInstance().RequestDashboardData(7, 0, 132000000000000000, 1, 2, 3, 0) },
+            { "BenefitStart", () => BenefitAnalyzerManager.GetInstance().StartBenefitAnalysis(true, true, 2) },
+            { "BenefitState", () => BenefitAnalyzerManager.GetInstance().RequestState() },
+        };
+
+        [Theory]
+        [InlineData("StartDefrag", "DKRpcSendVolumeCommand|8193|" + Guid)]
+        [InlineData("PauseReclaim", "DKRpcSendVolumeCommand|8199|" + Guid)]
+        [InlineData("RwSummary", "DKRpcRequestRWSystemSummary|7|0")]
+        [InlineData("DriveList", "DKRpcRequestDriveData")]
+        [InlineData("IntelliMemory", "DKRpcSendServiceCommand|8449")]
+        [InlineData("PerfRel", "DKRpcRequestFragsEliminated|" + Guid)]
+        [InlineData("HandleFrag", "DKRpcRequestHandleFragAverageTime|7")]
+        [InlineData("Performance", "DKRpcSendServiceCommand|8497")]
+        [InlineData("Dashboard", "DKRpcRequestDashboardData|7|0|132000000000000000|1|2|3|0")]
+        [InlineData("BenefitStart", "DKRpcSendServiceCommand|8545")]
+        [InlineData("BenefitState", "DKRpcSendServiceCommand|8549")]
+        public void Request_ReachesEngineWithItsArguments(string request, string engineCall)
+        {
+            Requests[request]();
+            Assert.Equal(new[] { engineCall }, EngineCalls());
+        }
+
+        [Fact]
+        public void EngineDataAndRecentFragFiles_NameTheVolumes()
+        {
+            Answer((uint)RPCCommandIDs.ID_RECEIVE_DRIVE_LIST, "<DriveList><Volume><VolGUID>{A}</VolGUID></Volume><Volume><VolGUID>{B}</VolGUID></Volume></DriveList>");
+            var manager = VolumeDataManager.GetInstance();
+            manager.RequestEngineData();
+            manager.AddRequestMostRecFragFilesVolume("{A}");
+            manager.AddRequestMostRecFragFilesVolume("{B}");
+            manager.AddRequestMostRecFragFilesVolume("{A}");
+            manager.RemoveRequestMostRecFragFilesVolume("{A}");
+
+            Assert.Equal(new[] { "DKRpcSendMultiVolumeCommand|8201|{A};{B}", "DKRpcRequestRecentlyFraggedFileList|{A}",
+                                 "DKRpcRequestRecentlyFraggedFileList|{A};{B}", "DKRpcRequestRecentlyFraggedFileList|{A};{B}",
+                                 "DKRpcRequestRecentlyFraggedFileList|{B}" }, EngineCalls());
+        }
 
         private static void Answer(uint cmdId, string xml)
         {
@@ -153,9 +221,10 @@ namespace Zalvodor.Tests
         }
 
         [Fact]
-        public void IntelliMemoryData_FillsCountersAndLists()
+        public void IntelliMemoryData_FillsCountersAndLists_ReadByIntelliMemoryStats()
         {
             var manager = IntelliMemoryMgr.GetInstance();
+            var today = new IntelliMemoryStats(StatTimeFrame.Today);
             int raised = Count(h => IntelliMemoryMgr.OnUpdatedIntelliMemoryData += h, h => IntelliMemoryMgr.OnUpdatedIntelliMemoryData -= h, () =>
                 Answer(0x2111, "<IntelliMemory><IOReadFromCache>300</IOReadFromCache><IOReadFromDrive>700</IOReadFromDrive>" +
                                "<AveIOTimeImp7Day>25</AveIOTimeImp7Day><AveWLCap>4096</AveWLCap>" +
@@ -170,6 +239,8 @@ namespace Zalvodor.Tests
             Assert.Equal(new ulong[] { 5, 6, 8, 0 }, new[] { manager.ReadActivityList[0].numIOsFromDrive, manager.ReadActivityList[0].numIOsFromCache,
                                                              manager.ReadActivityList[1].numIOsFromDrive, manager.ReadActivityList[1].numIOsFromCache });
             Assert.Equal(77UL, Assert.Single(manager.WorkloadCapacityList).inceasedCap);
+            today.Update();
+            Assert.Equal(new[] { "300", (0.3).ToString("0%"), (1000L).ToString("n0") }, new[] { today.IOReadsFromCacheText, today.IOReadsFromCachePercentText, today.TotalIOReadsText });
 
             // improvements worked out from today's reads (300 from cache of 1000)
             Assert.Equal(50.0, manager.getFragElimImpForCurrentDay(500, 300, 200));

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Resources;
+using DkUserCtrl;
 using Xunit;
+using Zalvodor.Core;
 using Zalvodor.Utils;
 
 namespace Zalvodor.Tests
@@ -59,6 +61,53 @@ namespace Zalvodor.Tests
 
             Assert.Equal("a@b.com;C@D.ORG;", valid);
             Assert.EndsWith("• bad", invalid);
+        }
+    }
+
+    /// <summary>
+    /// The reboot question of the start: ServiceManager asks the engine (MRPC stand-in, which logs to MRPC_LOG)
+    /// and takes its answer from RpcCommMgr.CallBack.
+    /// </summary>
+    [Collection("Engine")]
+    public class ServiceManagerTests : IDisposable
+    {
+        private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "ServiceManagerTests-" + Guid.NewGuid().ToString("N") + ".log");
+
+        public ServiceManagerTests()
+        {
+            Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("MRPC_LOG", null);
+            File.Delete(_mrpcLog);
+        }
+
+        [Theory]
+        [InlineData("<RebootData><RebootRequired>1</RebootRequired></RebootData>", true, 1)]
+        [InlineData("<RebootData><RebootRequired>0</RebootRequired></RebootData>", false, 1)]
+        [InlineData("<RebootData><Status>5</Status><RebootRequired>1</RebootRequired></RebootData>", false, 0)]
+        public void RebootRequired_is_requested_from_the_engine_and_taken_from_its_answer(string answer, bool rebootRequired, int updates)
+        {
+            var manager = ServiceManager.GetInstance();
+            manager.RebootRequired = false;
+            int raised = 0;
+            UpdateEventHandler handler = (sender, e) => raised++;
+            ServiceManager.OnUpdatedRebootData += handler;
+            try
+            {
+                manager.RequestRebootRequiredData();
+                RpcCommMgr.CallBack("HOST", 0x2F11, answer);
+            }
+            finally
+            {
+                ServiceManager.OnUpdatedRebootData -= handler;
+            }
+
+            Assert.Equal(new[] { "DKRpcSendServiceCommand\t" + 0x2F01 }, File.ReadAllLines(_mrpcLog));
+            Assert.Equal(rebootRequired, manager.RebootRequired);
+            Assert.Equal(updates, raised);
         }
     }
 }

@@ -21,7 +21,7 @@ using System.Text;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.Globalization;
-using Zalvodor.Reports;
+using VALVANIA.TM.Test;
 
 
 namespace Zalvodor
@@ -199,12 +199,12 @@ namespace Zalvodor
 			Thread.Sleep(1000);
 
 			// Wait for service to start
-			for (; (commMgr.ConnectionState == ServiceConnectionState.Unknown) && (retry < 5); retry++)
+			for (; (commMgr.ConnectionState == ServiceConnectionState.Undefined) && (retry < 5); retry++)
 			{
 				Thread.Sleep(4000);
 			}
 
-			if ((commMgr.ConnectionState != ServiceConnectionState.Connected)
+			if ((commMgr.ConnectionState != ServiceConnectionState.CONNECTION_SUCCESS)
 				&& (commMgr.ConnectionState != ServiceConnectionState.IncompatibleVersion))
 			{
 				CloseSplashIfShowing(new TimeSpan(100).Milliseconds);

@@ -610,7 +610,7 @@ namespace Zalvodor.ViewModels
                 fileList.AddRange(
                     _fileExclusionManager.excList.Select(item =>
                         new FileSystemObject(item.IsDirectory
-                                                ? FileSystemObjectType.Directory
+                                                ? FileSystemObjectType.Folder
                                                 : FileSystemObjectType.File,
                                             item.Name)));
             }

@@ -1,0 +1,10 @@
+namespace DkUserCtrl
+{
+    /// <summary>
+    /// What a file selection is used for.
+    /// </summary>
+    public enum FileSelectionType
+    {
+        Exclude,
+    }
+}

@@ -11,6 +11,7 @@ using Zalvodor.Core;
 using Zalvodor.Properties;
 using Zalvodor.Reports;
 using Zalvodor.Utils;
+using Zalvodor.Views;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Controls;
@@ -81,7 +82,7 @@ namespace Zalvodor.UserControls
 			{
 				FileName = _viewModel.ReportSaveName,
 				DefaultExt = "pdf",
-				Filter = Resources.Common_FileFilter_TextDocuments + " (.pdf)|*.pdf"
+				Filter = Properties.Resources.Common_FileFilter_TextDocuments + " (.pdf)|*.pdf"
 			};
 			var result = sfd.ShowDialog();
 			// ShowDialog returns false when the dialog is cancelled, and the method then returns
@@ -100,7 +101,7 @@ namespace Zalvodor.UserControls
 			{
 				// File errors, such as a locked or read-only target, are shown to the user; any
 				// other failure is only logged.
-				ErrorHandler.ShowError(string.Format(Resources.Common_UnableToSaveReport, ex.Message), null);
+				ErrorHandler.ShowError(string.Format(Properties.Resources.Common_UnableToSaveReport, ex.Message), null);
 			}
 			catch (Exception ex)
 			{

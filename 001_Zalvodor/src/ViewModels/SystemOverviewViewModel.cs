@@ -5,7 +5,6 @@ using Zalvodor.Contracts;
 using Zalvodor.Framework;
 using Zalvodor.Properties;
 using DkUserCtrl;
-using DkUserCtrl.CONFIG.SERVERVIEW;
 
 namespace Zalvodor.ViewModels
 {

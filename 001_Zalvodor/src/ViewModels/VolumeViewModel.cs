@@ -9,7 +9,6 @@ using Zalvodor.Framework;
 using Zalvodor.Properties;
 using Zalvodor.Utils;
 using DkUserCtrl;
-using DkUserCtrl32.GUI.UserControls;
 using Action = System.Action;
 using Settings = Zalvodor.Properties.Settings;
 

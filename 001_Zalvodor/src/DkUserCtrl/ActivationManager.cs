@@ -41,6 +41,7 @@ namespace DkUserCtrl
         public uint ActivationHoursLeft;
 
         private ProductStatus _productStatus = ProductStatus.LicenseNotSet;
+        private ManualStatus _manualStatus = ManualStatus.Failure;
 
         private ActivationManager()
         {
@@ -63,9 +64,7 @@ namespace DkUserCtrl
 
         public ManualStatus GetManualActivationStatus()
         {
-            if (manualActivationStatusCode <= (uint)ManualStatus.InvalidInput)
-                return (ManualStatus)manualActivationStatusCode;
-            return ManualStatus.Failure;
+            return _manualStatus;
         }
 
         public uint RequestActivationData()
@@ -85,6 +84,7 @@ namespace DkUserCtrl
             {
                 LogHelper.Log(LogLevel.Error, "ActivationManager: the engine refused the activation code: " + ret);
                 manualActivationStatusCode = ret;
+                _manualStatus = ManualStatus.Failure;
                 OnUpdatedManualActivationStatusData?.Invoke(this, EventArgs.Empty);
             }
             return ret;
@@ -139,6 +139,10 @@ namespace DkUserCtrl
                     break;
                 case ID_MANUAL_ACTIVATION_STATUS:
                     manualActivationStatusCode = (uint?)root.Element("StatusCode") ?? NO_ATTEMPT;
+                    ManualStatus manualStatus;
+                    if (!Enum.TryParse((string)root.Element("ManualStatus"), out manualStatus) || !Enum.IsDefined(typeof(ManualStatus), manualStatus))
+                        manualStatus = manualActivationStatusCode == 0 ? ManualStatus.Success : ManualStatus.Failure;
+                    _manualStatus = manualStatus;
                     OnUpdatedManualActivationStatusData?.Invoke(this, EventArgs.Empty);
                     break;
                 case ID_PRODUCT_STATUS:

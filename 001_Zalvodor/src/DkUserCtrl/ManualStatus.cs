@@ -1,7 +1,7 @@
 namespace DkUserCtrl
 {
     /// <summary>
-    /// Result of a manual activation (activation code), by the engine's status code.
+    /// Result of a manual activation (activation code) as the engine names it (element ManualStatus of its answer).
     /// </summary>
     public enum ManualStatus
     {

@@ -127,7 +127,7 @@ namespace Zalvodor.ViewModels
             if (IsActive)
             {
                 //Do not Auto refresh for custom choice
-                if (_daySelectionIndex == (int)Enum.DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS)
+                if (_daySelectionIndex == (int)DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS)
                     return;
                 Refresh();
             }
@@ -873,11 +873,11 @@ namespace Zalvodor.ViewModels
         internal DSHBrdMemoryStatus GetMemoryStatus()
         {
             DSHBrdMemoryStatus memUsage = DSHBrdMemoryStatus.NORMAL;
-            if (((uint)Enum.Product_Status.DASHBOARD_PD_STATUS_LOW_MEM) == (_dashboardManager.ProductStatus & (uint)Enum.Product_Status.DASHBOARD_PD_STATUS_LOW_MEM))
+            if (((uint)Product_Status.DASHBOARD_PD_STATUS_LOW_MEM) == (_dashboardManager.ProductStatus & (uint)Product_Status.DASHBOARD_PD_STATUS_LOW_MEM))
             {
                 memUsage = DSHBrdMemoryStatus.LOW_USAGE;
             }
-            if (((uint)Enum.Product_Status.DASHBOARD_PD_STATUS_CONSTRAINED_MEM) == (_dashboardManager.ProductStatus & (uint)Enum.Product_Status.DASHBOARD_PD_STATUS_CONSTRAINED_MEM))
+            if (((uint)Product_Status.DASHBOARD_PD_STATUS_CONSTRAINED_MEM) == (_dashboardManager.ProductStatus & (uint)Product_Status.DASHBOARD_PD_STATUS_CONSTRAINED_MEM))
             {
                 memUsage = DSHBrdMemoryStatus.CONSTRAINED_USAGE;
 
@@ -887,7 +887,7 @@ namespace Zalvodor.ViewModels
 
         internal bool IsSQLMemUsageFlagSet()
         {
-            if (((uint)Enum.Product_Status.DASHBOARD_PD_STATUS_IMDU) == (_dashboardManager.ProductStatus & (uint)Enum.Product_Status.DASHBOARD_PD_STATUS_IMDU))
+            if (((uint)Product_Status.DASHBOARD_PD_STATUS_IMDU) == (_dashboardManager.ProductStatus & (uint)Product_Status.DASHBOARD_PD_STATUS_IMDU))
             {
                 return true;
             }
@@ -1301,25 +1301,25 @@ namespace Zalvodor.ViewModels
 
                 switch (_daySelectionIndex)
                 {
-                    case (int)Enum.DashboardDayType.DASHBOARD_24_HOURS:
+                    case (int)DashboardDayType.DASHBOARD_24_HOURS:
                         dtStart = DateTime.Now.AddDays(-1).Date;
                         break;
-                    case (int)Enum.DashboardDayType.DASHBOARD_7_DAYS:
+                    case (int)DashboardDayType.DASHBOARD_7_DAYS:
                         dtStart = DateTime.Now.AddDays(-7).Date;
                         break;
-                    case (int)Enum.DashboardDayType.DASHBOARD_30_DAYS:
+                    case (int)DashboardDayType.DASHBOARD_30_DAYS:
                         dtStart = DateTime.Now.AddDays(-30).Date;
                         break;
-                    case (int)Enum.DashboardDayType.DASHBOARD_60_DAYS:
+                    case (int)DashboardDayType.DASHBOARD_60_DAYS:
                         dtStart = DateTime.Now.AddDays(-60).Date;
                         break;
-                    case (int)Enum.DashboardDayType.DASHBOARD_90_DAYS:
+                    case (int)DashboardDayType.DASHBOARD_90_DAYS:
                         dtStart = DateTime.Now.AddDays(-90).Date;
                         break;
-                    case (int)Enum.DashboardDayType.DASHBOARD_180_DAYS:
+                    case (int)DashboardDayType.DASHBOARD_180_DAYS:
                         dtStart = DateTime.Now.AddDays(-180).Date;
                         break;
-                    case (int)Enum.DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS:
+                    case (int)DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS:
                         dtStart = _startDate.Date;
                         dtEnd = _endDate.Date;
                         break;

@@ -52,7 +52,7 @@ namespace Zalvodor.Utils
                 {
                     if (task.Wait(TIMEOUT_MILLISECONDS) == false)
                     {
-                        LogHelper.Log(LogLevel.ERROR, string.Format("*** API request timed out ({0} seconds): {1}", TIMEOUT_SECONDS, msg));
+                        LogHelper.Log(LogLevel.Error, string.Format("*** API request timed out ({0} seconds): {1}", TIMEOUT_SECONDS, msg));
                     }
                 }
                 catch (AggregateException age)

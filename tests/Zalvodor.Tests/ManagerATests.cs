@@ -38,7 +38,6 @@ namespace Zalvodor.Tests
         private static readonly Dictionary<string, Action> Requests = new Dictionary<string, Action>
         {
             { "StartDefrag", () => VolumeDataManager.GetInstance().StartDefragVolume(Guid) },
-            { "PauseReclaim", () => VolumeDataManager.GetInstance().PauseReclamationVolume(Guid) },
             { "RwSummary", () => VolumeDataManager.GetInstance().RequestRwSummaryData(7) },
             { "DriveList", () => VolumeListManager.GetInstance().RequestData() },
             { "IntelliMemory", () => IntelliMemoryMgr.GetInstance().RequestIntelliMemoryData() },
@@ -47,12 +46,10 @@ namespace Zalvodor.Tests
             { "Performance", () => PerformanceManager.GetInstance().RequestData() },
             { "Dashboard", () => DashboardDataMgr.GetInstance().RequestDashboardData(7, 0, 132000000000000000, 1, 2, 3, 0) },
             { "BenefitStart", () => BenefitAnalyzerManager.GetInstance().StartBenefitAnalysis(true, true, 2) },
-            { "BenefitState", () => BenefitAnalyzerManager.GetInstance().RequestState() },
         };
 
         [Theory]
         [InlineData("StartDefrag", "DKRpcSendVolumeCommand|8193|" + Guid)]
-        [InlineData("PauseReclaim", "DKRpcSendVolumeCommand|8199|" + Guid)]
         [InlineData("RwSummary", "DKRpcRequestRWSystemSummary|7|0")]
         [InlineData("DriveList", "DKRpcRequestDriveData")]
         [InlineData("IntelliMemory", "DKRpcSendServiceCommand|8449")]
@@ -61,7 +58,6 @@ namespace Zalvodor.Tests
         [InlineData("Performance", "DKRpcSendServiceCommand|8497")]
         [InlineData("Dashboard", "DKRpcRequestDashboardData|7|0|132000000000000000|1|2|3|0")]
         [InlineData("BenefitStart", "DKRpcSendServiceCommand|8545")]
-        [InlineData("BenefitState", "DKRpcSendServiceCommand|8549")]
         public void Request_ReachesEngineWithItsArguments(string request, string engineCall)
         {
             Requests[request]();

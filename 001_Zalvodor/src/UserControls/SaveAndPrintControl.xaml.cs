@@ -76,7 +76,7 @@ namespace Zalvodor.UserControls
 
 		private void SaveClick(object sender, RoutedEventArgs e)
 		{
-			LogHelper.Log(LogLevel.DEBUG, ">>> Executing command: Save Report: " + _viewModel.ReportName);
+			LogHelper.Log(LogLevel.Debug, ">>> Executing command: Save Report: " + _viewModel.ReportName);
 
 			var sfd = new SaveFileDialog
 			{
@@ -117,7 +117,7 @@ namespace Zalvodor.UserControls
 
 		private void PrintClick(object sender, RoutedEventArgs e)
 		{
-			LogHelper.Log(LogLevel.DEBUG, ">>> Executing command: Print Report: " + _viewModel.ReportName);
+			LogHelper.Log(LogLevel.Debug, ">>> Executing command: Print Report: " + _viewModel.ReportName);
 
 			var report = new ReportViewerWindow();
 

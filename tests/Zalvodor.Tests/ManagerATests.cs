@@ -115,7 +115,7 @@ namespace Zalvodor.Tests
                     "<DriveList><Volume><VolGUID>" + Guid + "</VolGUID><DriveLetter>C</DriveLetter><FileSystem>NTFS</FileSystem>" +
                     "<DiskSize>500107862016</DiskSize><FreeSpace>1024</FreeSpace><dwPhysicalDiskNum>1</dwPhysicalDiskNum>" +
                     "<bIsSSDRegardlessLicense>1</bIsSSDRegardlessLicense></Volume>" +
-                    "<Volume><VolGUID>{B}</VolGUID></Volume></DriveList>"));
+                    "<Volume><VolGUID>{B}</VolGUID><FreeSpace /><DriveLetter></DriveLetter></Volume></DriveList>"));
 
             Assert.Equal(1, raised);
             lock (manager.VolumeListLock)

@@ -36,7 +36,7 @@ namespace DkUserCtrl
         }
 
         /// <summary>
-        /// Sets each member of target named by a child element of source; members without an element keep their value.
+        /// Sets each member of target named by a child element of source; members without an element (or with an empty one) keep their value.
         /// </summary>
         public static T Fill<T>(T target, XElement source)
         {
@@ -46,7 +46,7 @@ namespace DkUserCtrl
                 var field = typeof(T).GetField(name, BindingFlags.Public | BindingFlags.Instance);
                 var property = field == null ? typeof(T).GetProperty(name, BindingFlags.Public | BindingFlags.Instance) : null;
                 var type = field != null ? field.FieldType : property != null && property.CanWrite ? property.PropertyType : null;
-                if (type == null)
+                if (type == null || element.Value.Trim().Length == 0)
                     continue;
                 var value = Convert(element.Value, type);
                 if (field != null)

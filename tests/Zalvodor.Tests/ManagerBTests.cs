@@ -275,9 +275,15 @@ namespace Zalvodor.Tests
         public void ProductData_AsTheEngineSendsIt()
         {
             var product = ProductManager.GetInstance();
-            Answer(8897, "<Product><ProductCode>ZV</ProductCode><IsTrialware>1</IsTrialware><IsExpired>1</IsExpired><TrialDaysLeft>0</TrialDaysLeft><HasDiskHealthFeature>1</HasDiskHealthFeature></Product>");
-            Assert.True(product.IsLoaded);
-            Assert.Equal("ZV", product.ProductCode);
+            bool updated = false;
+            UpdateEventHandler handler = (s, e) => updated = true;
+            ProductManager.OnUpdatedProductData += handler;
+            Answer(8897, "<Product><Status>1</Status><IsExpired>0</IsExpired></Product>");
+            Assert.False(updated);
+            Answer(8897, "<Product><ProductCode>12</ProductCode><IsTrialware>1</IsTrialware><IsExpired>1</IsExpired><TrialDaysLeft>0</TrialDaysLeft><HasDiskHealthFeature>1</HasDiskHealthFeature></Product>");
+            ProductManager.OnUpdatedProductData -= handler;
+            Assert.True(updated);
+            Assert.Equal("12", product.ProductCode);
             Assert.True(product.IsTrialware);
             Assert.True(product.IsExpired);
             Assert.True(product.HasDiskHealthFeature);

@@ -31,7 +31,6 @@ namespace DkUserCtrl
 
         #region Product data, as the engine sends it (each element fills the field of its name)
 
-        public bool IsLoaded;
         public string ProductCode;
         public string FullVersionNumber;
         public string LicenseeName;
@@ -156,7 +155,6 @@ namespace DkUserCtrl
             if (root == null)
                 return;
             DataFields.Fill(this, root);
-            IsLoaded = true;
             OnUpdatedProductData?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -41,6 +41,24 @@ namespace Zalvodor.Tests
             return calls;
         }
 
+        /// <summary>
+        /// Waits for the given number of engine calls that ApiHelper makes on worker tasks, and returns them sorted.
+        /// </summary>
+        private string[] WaitForCalls(int count)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                var lines = File.Exists(_mrpcLog) ? File.ReadAllLines(_mrpcLog) : new string[0];
+                if (lines.Length >= count)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    return EngineCalls().OrderBy(l => l, StringComparer.Ordinal).ToArray();
+                }
+                System.Threading.Thread.Sleep(50);
+            }
+            return EngineCalls();
+        }
+
         private static void Answer(uint cmdId, string xml)
         {
             RpcCommMgr.CallBack("localhost", cmdId, xml);
@@ -374,6 +392,59 @@ namespace Zalvodor.Tests
             Assert.Equal("a@example.org;b@example.org", (string)saved.Element("CriticalAndWarning"));
             Assert.Equal(new[] { "{D0}:Enable", "{D1}:NotSupport" },
                 saved.Elements("MonitorDisk").Select(m => (string)m.Element("DiskGuid") + ":" + (string)m.Element("MonitorDiskHealth")).OrderBy(s => s));
+        }
+
+        [Theory]
+        [InlineData(1000u, 1500u, "1 Second", "33%")]
+        [InlineData(41000u, 40000u, "41 Seconds", "")]
+        [InlineData(0u, 40000u, "Not available clause", "100%")]
+        public void RegistryData_RequestsItsKeys_AndShowsBootTimes(uint lastBootMs, uint worstBootMs, string lastBootText, string improvement)
+        {
+            var registry = new RegistryData();
+            int loaded = 0;
+            registry.Loaded += () => loaded++;
+            registry.RequestData();
+            Assert.Equal(new[] { "DKRpcRequestRegistryData|0|\\BootPerformance|LastBootStamp", "DKRpcRequestRegistryData|0|\\BootPerformance|WorstBootStamp",
+                "DKRpcRequestRegistryData|0|\\UserSettings|PACKey",
+                "DKRpcRequestRegistryData|1|\\BootPerformance|LastBootTime", "DKRpcRequestRegistryData|1|\\BootPerformance|WorstBootTime", "DKRpcRequestRegistryData|1||HasPerfData" }, WaitForCalls(6));
+
+            Answer(8865, "<Registry><Type>1</Type><Key>LastBootTime</Key><DWord>" + lastBootMs + "</DWord></Registry>");
+            Answer(8865, "<Registry><Type>1</Type><Key>WorstBootTime</Key><DWord>" + worstBootMs + "</DWord></Registry>");
+
+            Assert.Equal(2, loaded);
+            Assert.Equal(lastBootText, registry.LastBootTime);
+            Assert.Equal(improvement, registry.BootImprovedInPercent);
+            Assert.Equal("Not available clause", registry.ProductKey);
+        }
+
+        [Fact]
+        public void ActivationData_RefusedKeyAndCodeFail_AndActivationDaysComeFromTheEngine()
+        {
+            var activation = new ActivationData();
+            Assert.Equal(new[] { "DKRpcSendServiceCommand|8913", "DKRpcSendServiceCommand|9024" }, WaitForCalls(2));
+            var licenseStatus = new List<ProductStatus>();
+            int failed = 0, succeeded = 0;
+            activation.LicenseUpdated += licenseStatus.Add;
+            activation.ActivationFailed += () => failed++;
+            activation.ActivationSucceeded += () => succeeded++;
+
+            ActivationManager.GetInstance().SendCdKey("AAAA-BBBB");
+            activation.StartManualActivation("CODE-1");
+
+            Assert.Equal(ProductStatus.UnknownError, Assert.Single(licenseStatus));
+            Assert.Equal("Unknown error", activation.LicenseErrorMessage);
+            Assert.Equal(1, failed);
+            Assert.Equal(0, succeeded);
+            Assert.False(activation.IsActivating);
+            Assert.False(activation.ActivatedSuccessfully);
+            Assert.Equal("Failure", activation.ManualActivationStatus);
+            Assert.Equal(new[] { "DKRpcSendCdKey|AAAA-BBBB", "DKRpcSendActivationCode|CODE-1" }, EngineCalls());
+
+            Answer(8929, "<ActivationData><IsActivationRequired>1</IsActivationRequired><ActivationHoursLeft>50</ActivationHoursLeft></ActivationData>");
+            Assert.True(activation.IsLoaded);
+            Assert.True(activation.IsActivationRequired);
+            Assert.Equal(2, activation.NumActivationDays);
+            Assert.False(activation.IsActivationExpired);
         }
 
         [Theory]

@@ -81,7 +81,7 @@ namespace Zalvodor.ViewModels
                 return Resources.Common_NotAvailable_Clause;
 
             var bootSeconds = key.DWordValue / 1000;
-            if (key.DWordValue == 1)
+            if (bootSeconds == 1)
                 return bootSeconds.ToString("n0") + " " + Resources.Common_Second;
 
             return bootSeconds.ToString("n0") + " " + Resources.Common_Seconds;

@@ -3,7 +3,7 @@
  * (SingleAppHelper) and turning GDI bitmaps and shell icons into WPF images (file browser).
  */
 using System;
-using System.Drawing;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
@@ -44,10 +44,6 @@ namespace Zalvodor.Interop
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
 
-        [DllImport("gdi32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         private static extern bool DestroyIcon(IntPtr hIcon);
@@ -55,17 +51,12 @@ namespace Zalvodor.Interop
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
 
-        public static BitmapSource ConvertToBitmapSource(Bitmap bitmap)
+        /// <summary>
+        /// An image resource (the PNG bytes Resources holds) as a WPF image source.
+        /// </summary>
+        public static BitmapSource ConvertToBitmapSource(byte[] image)
         {
-            IntPtr hBitmap = bitmap.GetHbitmap();
-            try
-            {
-                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            }
-            finally
-            {
-                DeleteObject(hBitmap);
-            }
+            return BitmapFrame.Create(new MemoryStream(image));
         }
 
         /// <summary>

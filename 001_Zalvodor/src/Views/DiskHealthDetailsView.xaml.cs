@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Zalvodor.Contracts;
-using Zalvodor.Logic;
 using Zalvodor.Properties;
 using Zalvodor.ViewModels;
 using DkUserCtrl;

@@ -87,7 +87,7 @@ namespace Zalvodor.Views
       else if (_viewModel.ShowSCSISmartDetails)
       {
         var scsiDetail = (SCSIDetail)SCSIDetailsList.SelectedItem;
-        SelectedSmartDetailsMessageText.Text = scsiDetail != null ? scsiDetail.Description : Resources.Common_NoDataAvailable_Sentence;
+        SelectedSmartDetailsMessageText.Text = scsiDetail != null ? scsiDetail.Description : Properties.Resources.Common_NoDataAvailable_Sentence;
       }
     }
 

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Windows;
 using Zalvodor.Contracts;
 using Zalvodor.Framework;
-using Zalvodor.Logic;
 using Zalvodor.Utils;
 using DkUserCtrl;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using Microsoft.Reporting.WinForms;
 
-namespace Zalvodor.Reports
+namespace Zalvodor.Utils
 {
     /// <summary>
     /// Builds the parameter and data source lists a screen hands to the report viewer (IPrintInfo).

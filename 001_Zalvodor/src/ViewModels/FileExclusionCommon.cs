@@ -220,7 +220,7 @@ namespace Zalvodor.ViewModels
 
         public void Find(FileBrowserNodeViewModel parent, string path, ref FileBrowserNodeViewModel foundNode)
         {
-            foreach (var item in parent.Children)
+            foreach (FileBrowserNodeViewModel item in parent.Children)
             {
                 if (item.FileSystemObject.FullPath.StartsWith(path))
                 {

@@ -5,6 +5,7 @@ using System.Linq;
 using DkUserCtrl;
 using DkUserCtrl.DataInterface;
 using Zalvodor.Core;
+using Zalvodor.Utils;
 using Zalvodor.ViewModels;
 using Xunit;
 
@@ -35,15 +36,23 @@ namespace Zalvodor.Tests
             return File.Exists(_mrpcLog) ? File.ReadAllLines(_mrpcLog).Select(l => l.Replace('\t', '|')).ToArray() : new string[0];
         }
 
+        // ApiHelper runs its requests on worker tasks: wait for the engine call to be logged.
+        private string[] WaitForCalls(int count)
+        {
+            for (int i = 0; i < 100 && EngineCalls().Length < count; i++)
+                System.Threading.Thread.Sleep(50);
+            return EngineCalls();
+        }
+
         private static readonly Dictionary<string, Action> Requests = new Dictionary<string, Action>
         {
-            { "StartDefrag", () => VolumeDataManager.GetInstance().StartDefragVolume(Guid) },
-            { "RwSummary", () => VolumeDataManager.GetInstance().RequestRwSummaryData(7) },
-            { "DriveList", () => VolumeListManager.GetInstance().RequestData() },
-            { "IntelliMemory", () => IntelliMemoryMgr.GetInstance().RequestIntelliMemoryData() },
-            { "PerfRel", () => PerfRelDataManager.GetInstance().RequestPerfRelVolumesData(Guid) },
-            { "HandleFrag", () => PerfReportDataManager.GetInstance().RequestHandleFragAverageTime() },
-            { "Performance", () => PerformanceManager.GetInstance().RequestData() },
+            { "StartDefrag", () => ApiHelper.VolumeDataManager_StartDefragVolume(Guid) },
+            { "RwSummary", () => ApiHelper.VolumeDataManager_RequestRwSummaryData(7) },
+            { "DriveList", () => ApiHelper.VolumeListManager_RequestData() },
+            { "IntelliMemory", () => ApiHelper.IntelliMemoryMgr_RequestIntelliMemoryData() },
+            { "PerfRel", () => ApiHelper.PerfRelDataManager_RequestPerfRelVolumesData(Guid, "C:") },
+            { "HandleFrag", () => ApiHelper.PerfReportDataManager_RequestHandleFragAverageTime() },
+            { "Performance", () => ApiHelper.PerformanceManager_RequestData() },
             { "Dashboard", () => DashboardDataMgr.GetInstance().RequestDashboardData(7, 0, 132000000000000000, 1, 2, 3, 0) },
             { "BenefitStart", () => BenefitAnalyzerManager.GetInstance().StartBenefitAnalysis(true, true, 2) },
         };
@@ -61,7 +70,7 @@ namespace Zalvodor.Tests
         public void Request_ReachesEngineWithItsArguments(string request, string engineCall)
         {
             Requests[request]();
-            Assert.Equal(new[] { engineCall }, EngineCalls());
+            Assert.Equal(new[] { engineCall }, WaitForCalls(1));
         }
 
         [Fact]
@@ -69,7 +78,8 @@ namespace Zalvodor.Tests
         {
             Answer((uint)RPCCommandIDs.ID_RECEIVE_DRIVE_LIST, "<DriveList><Volume><VolGUID>{A}</VolGUID></Volume><Volume><VolGUID>{B}</VolGUID></Volume></DriveList>");
             var manager = VolumeDataManager.GetInstance();
-            manager.RequestEngineData();
+            ApiHelper.VolumeDataManager_RequestEngineData();
+            WaitForCalls(1);
             manager.AddRequestMostRecFragFilesVolume("{A}");
             manager.AddRequestMostRecFragFilesVolume("{B}");
             manager.AddRequestMostRecFragFilesVolume("{A}");

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
+using DkUserCtrl.DataList;
 using Zalvodor.Core;
+using Zalvodor.ViewModels;
 
 namespace DkUserCtrl
 {
@@ -20,11 +22,15 @@ namespace DkUserCtrl
         private const uint CMD_REQUEST_ALERT_HISTORY = 0x2205;
         private const uint ID_DISK_HEALTH_DATA = 0x2211;
         private const uint ID_DISK_HEALTH_CONFIG = 0x2212;
+        private const uint ID_DISK_RAW_DATA = 0x2214;
+        private const uint ID_ALERT_HISTORY = 0x2215;
 
         private static DiskHealthManager _instance;
 
         public static event UpdateEventHandler OnUpdatedDiskHealthData;
         public static event UpdateEventHandler OnUpdatedHealthConfigData;
+        public static event UpdateEventHandler OnUpdatedDiskRawData;
+        public static event UpdateEventHandler OnUpdatedAlertHistoryData;
 
         /// <summary>
         /// Lock to hold while reading or changing diskHealthDataList and diskMonitorDiskList.
@@ -38,6 +44,15 @@ namespace DkUserCtrl
         public Dictionary<string, MonitorDisk> diskMonitorDiskList = new Dictionary<string, MonitorDisk>();
 
         public DiskHealthConfigData healthConfigData = new DiskHealthConfigData();
+
+        /// <summary>S.M.A.R.T. attributes of the ATA disks (elements SMARTDetails of the raw data answer), each with its disk's GUID.</summary>
+        public List<SMARTDetails> smartDetailsList = new List<SMARTDetails>();
+
+        /// <summary>Health log lines of the SCSI disks (elements SCSIDetail of the raw data answer).</summary>
+        public List<SCSIDetail> scsiDetailsList = new List<SCSIDetail>();
+
+        /// <summary>Alerts of the last alert history answer (elements Alert).</summary>
+        public List<AlertHistory> alertHistoryList = new List<AlertHistory>();
 
         /// <summary>Time of the engine's last disk health check.</summary>
         public DateTime lastUpdateTime;
@@ -117,7 +132,7 @@ namespace DkUserCtrl
 
         private void OnUIUpdate(object sender, DkUIEventArgs e)
         {
-            if (e.CmdId != ID_DISK_HEALTH_DATA && e.CmdId != ID_DISK_HEALTH_CONFIG)
+            if (e.CmdId != ID_DISK_HEALTH_DATA && e.CmdId != ID_DISK_HEALTH_CONFIG && e.CmdId != ID_DISK_RAW_DATA && e.CmdId != ID_ALERT_HISTORY)
                 return;
             var root = DataFields.Parse(e);
             if (root == null)
@@ -128,6 +143,30 @@ namespace DkUserCtrl
                 DataFields.Fill(healthConfigData, root);
                 _isConfigLoaded = true;
                 OnUpdatedHealthConfigData?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+
+            if (e.CmdId == ID_DISK_RAW_DATA)
+            {
+                var smartDetails = root.Elements("SMARTDetails").Select(x => DataFields.Fill(new SMARTDetails(), x)).ToList();
+                var scsiDetails = root.Elements("SCSIDetail").Select(x => DataFields.Fill(new SCSIDetail(), x)).ToList();
+                lock (DiskHealthDataLock)
+                {
+                    smartDetailsList = smartDetails;
+                    scsiDetailsList = scsiDetails;
+                }
+                OnUpdatedDiskRawData?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+
+            if (e.CmdId == ID_ALERT_HISTORY)
+            {
+                var alerts = root.Elements("Alert").Select(x => DataFields.Fill(new AlertHistory(), x)).ToList();
+                lock (DiskHealthDataLock)
+                {
+                    alertHistoryList = alerts;
+                }
+                OnUpdatedAlertHistoryData?.Invoke(this, EventArgs.Empty);
                 return;
             }
 

@@ -1,0 +1,252 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.ComponentModel.Composition.Hosting;
+using System.Reflection;
+using System.Xml.Linq;
+using DkUserCtrl;
+using Xunit;
+using Zalvodor.Contracts;
+using Zalvodor.Core;
+using Zalvodor.Framework;
+using Zalvodor.ViewModels;
+
+namespace Zalvodor.Tests
+{
+    /// <summary>
+    /// The settings and disk health screens (issue 8): what their view models make of the managers' data and what
+    /// reaches the engine when they save. The engine is played through RpcCommMgr.CallBack; what the UI sends is read
+    /// from the MRPC stand-in's log (MRPC_LOG). The view models take their managers from the program's MEF
+    /// Container, composed here with the parts they use.
+    /// </summary>
+    [Collection("Engine")]
+    public class SettingsScreenTests : IDisposable
+    {
+        private const uint ID_SCHEDULE_DATA = 0x2231;
+        private const uint ID_IM_ENABLED_STATE = 0x2112;
+        private const uint ID_PROXY_DATA = 0x2251;
+        private const uint ID_DISK_HEALTH_CONFIG = 0x2212;
+        private const uint CMD_SAVE_DISK_HEALTH_CONFIG = 0x2203;
+
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "SettingsScreenTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _mrpcLog;
+
+        public SettingsScreenTests()
+        {
+            Directory.CreateDirectory(_dir);
+            _mrpcLog = Path.Combine(_dir, "mrpc.log");
+            Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
+            Compose();
+        }
+
+        public void Dispose()
+        {
+            Decompose();
+            Environment.SetEnvironmentVariable("MRPC_LOG", null);
+            LogHelper.Close();
+            Directory.Delete(_dir, true);
+        }
+
+        /// <summary>
+        /// The container the screens take their managers from, composed for each test from the parts they use.
+        /// (Container.InitializeWithMef also makes the WPF WindowManager, which Mono cannot load.)
+        /// </summary>
+        internal static void Compose()
+        {
+            ContainerField().SetValue(null, new CompositionContainer(new TypeCatalog(typeof(SettingsManager), typeof(ProductData))));
+        }
+
+        /// <summary>
+        /// The UI parts a test made (SettingsManager, ProductData, the screens) listen to the managers' static events and
+        /// would go on reacting to later tests' engine answers: they are taken off those events, and the container dropped.
+        /// </summary>
+        internal static void Decompose()
+        {
+            ContainerField().SetValue(null, null);
+            Type[] types;
+            try
+            {
+                types = typeof(ScheduleManager).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type type in types.Where(t => t.Namespace == "DkUserCtrl" && !t.ContainsGenericParameters).Concat(new[] { typeof(RpcCommMgr) }))
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(f => type.GetEvent(f.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null))
+                {
+                    var handlers = (Delegate)field.GetValue(null);
+                    if (handlers == null)
+                        continue;
+                    Delegate kept = null;
+                    foreach (Delegate handler in handlers.GetInvocationList())
+                        if (handler.Target == null || handler.Target.GetType().Namespace != typeof(SettingsManager).Namespace)
+                            kept = Delegate.Combine(kept, handler);
+                    field.SetValue(null, kept);
+                }
+            }
+        }
+
+        private static FieldInfo ContainerField()
+        {
+            return typeof(Container).GetField("_container", BindingFlags.NonPublic | BindingFlags.Static);
+        }
+
+        private static void Engine(uint cmdId, XElement answer)
+        {
+            RpcCommMgr.CallBack("localhost", cmdId, answer.ToString(SaveOptions.DisableFormatting));
+        }
+
+        /// <summary>
+        /// Arguments of each logged call of the named engine entry point.
+        /// </summary>
+        private string[][] EngineCalls(string name)
+        {
+            if (!File.Exists(_mrpcLog))
+                return new string[0][];
+            return File.ReadAllLines(_mrpcLog).Select(l => l.Split('\t')).Where(f => f[0] == name).Select(f => f.Skip(1).ToArray()).ToArray();
+        }
+
+        private XElement SavedSchedule()
+        {
+            ScheduleManager.GetInstance().SaveSchedule();
+            return XElement.Parse(EngineCalls("DkRpcSaveSchedule").Last()[0]);
+        }
+
+        // The fragmentation options are radio buttons: checking one saves its method, unchecking one (WPF does that
+        // to the others) leaves the chosen method as it is.
+        [Theory]
+        [InlineData("IsFragmentationMitigationPrevented", true, "1")]
+        [InlineData("IsFragmentationPreventedAndEliminated", true, "2")]
+        [InlineData("IsFragmentationMitigationExtensive", true, "3")]
+        [InlineData("IsFragmentationMitigationDependentOnStorageType", true, "4")]
+        [InlineData("IsFragmentationMitigationExtensive", false, "2")]
+        public void FragmentationOption_ChosenOnTheSettingsScreen_ReachesTheEngineSchedule(string option, bool isChecked, string savedMethod)
+        {
+            AutoDefragSettingsViewModel defragSettings = AutoDefragSettingsViewModel.GetInstance();
+            Engine(ID_SCHEDULE_DATA, new XElement("Schedule", new XElement("FragMitigationEnabled", 1), new XElement("FragMitigation", 2)));
+
+            typeof(AutoDefragSettingsViewModel).GetProperty(option).SetValue(defragSettings, isChecked, null);
+
+            Assert.Equal(savedMethod, SavedSchedule().Element("FragMitigation").Value);
+            Assert.Equal(savedMethod == "4", defragSettings.IsFragmentationMitigationDependentOnStorageType);
+        }
+
+        // Space reclamation methods likewise, on the settings screen itself; its feature switches are read back
+        // from the same schedule.
+        [Theory]
+        [InlineData("IsNotifyStorageManagerEnabled", true, "1")]
+        [InlineData("IsZeroBlocksEnabled", true, "2")]
+        [InlineData("IsUseBothReclamationsEnabled", true, "3")]
+        [InlineData("IsUseBothReclamationsEnabled", false, "2")]
+        public void SpaceReclamationOption_ChosenOnTheSettingsScreen_ReachesTheEngineSchedule(string option, bool isChecked, string savedMethod)
+        {
+            var settings = new VlocitySettingsViewModel();
+            Engine(ID_SCHEDULE_DATA, new XElement("Schedule", new XElement("SpaceReclamationEnabled", 1), new XElement("SpaceReclamation", 2)));
+
+            typeof(VlocitySettingsViewModel).GetProperty(option).SetValue(settings, isChecked, null);
+
+            Assert.Equal(savedMethod, SavedSchedule().Element("SpaceReclamation").Value);
+            Assert.True(settings.IsSpaceReclamationEnabled);
+        }
+
+        // IntelliMemory caching shows as off, whatever the schedule says, while group policy sets it.
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void ImprovedCaching_IsShownOff_WhileGroupPolicySetsIt(bool setByGroupPolicy, bool shownEnabled)
+        {
+            var settings = new VlocitySettingsViewModel();
+            Engine(ID_SCHEDULE_DATA, new XElement("Schedule", new XElement("IntelliMemoryEnabled", 1)));
+            Engine(ID_IM_ENABLED_STATE, new XElement("IntelliMemoryState", new XElement("IsAvailable", 1)));
+            Engine((uint)RPCCommandIDs.ID_RECEIVE_GEN_JOB_PROPERTY_DATA, new XElement("Config", new XElement("IntelliMemoryIsGP", setByGroupPolicy ? 1 : 0)));
+
+            Assert.Equal(shownEnabled, settings.IsImprovedCachingEnabled);
+        }
+
+        // A configuration change made on the settings screen goes to the engine as DKRpcSaveGeneralConfig's first value.
+        [Fact]
+        public void UpdatesAndUpgradesChoice_ReachesDKRpcSaveConfigurations()
+        {
+            var settings = new VlocitySettingsViewModel();
+            Engine((uint)RPCCommandIDs.ID_RECEIVE_GEN_JOB_PROPERTY_DATA, new XElement("Config", new XElement("AutoCheckWeekly", 0)));
+
+            settings.IsUpdatesAndUpgradesEnabled = true;
+            ConfigManager.GetInstance().SaveData();
+
+            Assert.Equal("true", EngineCalls("DKRpcSaveGeneralConfig").Last()[0]);
+        }
+
+        private static VlocitySettingsViewModel InitializedSettings()
+        {
+            var settings = new VlocitySettingsViewModel();
+            settings.Initialize((SettingsManager)Container.Get<ISettingsManager>(), ProxyDataManager.GetInstance().proxySettings);
+            return settings;
+        }
+
+        // Proxy values typed on the settings screen go to the engine, the password encrypted by the engine library.
+        [Fact]
+        public void ProxyValues_EnteredOnTheSettingsScreen_ReachSaveProxyData()
+        {
+            VlocitySettingsViewModel settings = InitializedSettings();
+            Engine(ID_PROXY_DATA, new XElement("ProxyData", new XElement("bUseProxy", 0), new XElement("bByPassLocal", 1)));
+
+            settings.UseProxyServerForYourLAN = true;
+            settings.BypassProxyServerForLocalAddresses = false;
+            settings.ProxyIPAddress = "127.0.0.1";
+            settings.ProxyPort = "3128";
+            settings.ProxyServerRequiresAuthentication = true;
+            settings.ProxyUserName = "proxyuser";
+            settings.ProxyPassword = "s3cret";
+            ProxyDataManager.GetInstance().SendData();
+
+            Assert.Equal(new[] { "127.0.0.1", "3128", "proxyuser", "terc3s", "true", "true", "false" }, EngineCalls("DKRpcSaveProxyData").Last());
+        }
+
+        // "Disable system monitoring" is the engine's monitoring level 1; monitoring on is level 2.
+        [Theory]
+        [InlineData(true, "1")]
+        [InlineData(false, "2")]
+        public void SystemMonitoringChoice_ReachesTheEngineAsMonitoringLevel(bool disabled, string monitoringLevel)
+        {
+            VlocitySettingsViewModel settings = InitializedSettings();
+            Engine((uint)RPCCommandIDs.ID_RECEIVE_COLLECTION_DATA_PROPERTY, new XElement("DataCollection", new XElement("MonLevel", disabled ? 2 : 1)));
+
+            settings.IsSystemMonitoringDisabled = disabled;
+            TelemetryManager.GetInstance().SaveConfigData();
+
+            Assert.Equal(disabled, settings.IsSystemMonitoringDisabled);
+            string[] save = EngineCalls("DKRpcSendVolumeCommand").Last(c => c[0] == ((uint)RPCCommandIDs.ID_SAVE_DATA_COLLECTION_PROPERTY).ToString());
+            Assert.Equal(monitoringLevel, XElement.Parse(save[1]).Element("MonLevel").Value);
+        }
+
+        // The disk health settings show the engine's alert configuration and send back what the user changed
+        // when the screen closes.
+        [Fact]
+        public void DiskHealthSettings_ShowTheEngineAlertConfiguration_AndSaveChangesOnClose()
+        {
+            var diskHealthSettings = new DiskHealthSettingsViewModel();
+            Engine(ID_DISK_HEALTH_CONFIG, new XElement("DiskHealthConfig",
+                new XElement("ata_SpinRetryCount", 1), new XElement("ata_SeekErrorRate", 0),
+                new XElement("CriticalOnly", "ops@example.com"), new XElement("smptServer", "127.0.0.1")));
+            diskHealthSettings.Initialize();
+
+            Assert.True(diskHealthSettings.AlertTypes.SpinRetryCount);
+            Assert.False(diskHealthSettings.AlertTypes.SeekErrorRate);
+            Assert.Equal("ops@example.com", diskHealthSettings.EmailAddresses.Critical);
+
+            diskHealthSettings.AlertTypes.SeekErrorRate = true;
+            diskHealthSettings.EmailAddresses.CriticalAndWarning = "admin@example.com";
+            Assert.True(diskHealthSettings.CanClose());
+
+            string[] save = EngineCalls("DKRpcSendVolumeCommand").Last(c => c[0] == CMD_SAVE_DISK_HEALTH_CONFIG.ToString());
+            XElement saved = XElement.Parse(save[1]);
+            Assert.Equal("1", saved.Element("ata_SeekErrorRate").Value);
+            Assert.Equal("1", saved.Element("ata_SpinRetryCount").Value);
+            Assert.Equal("admin@example.com", saved.Element("CriticalAndWarning").Value);
+            Assert.Equal("127.0.0.1", saved.Element("smptServer").Value);
+        }
+    }
+}

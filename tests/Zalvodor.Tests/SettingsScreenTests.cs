@@ -222,6 +222,40 @@ namespace Zalvodor.Tests
             Assert.Equal(monitoringLevel, XElement.Parse(save[1]).Element("MonLevel").Value);
         }
 
+        // An exclusion drawn on the settings screen's schedule (Monday 01:00 to 03:00) reaches the engine as the weekly
+        // trigger Schedule writes for the volume's idle job, and the schedule read back from the engine shows the same boxes.
+        [Fact]
+        public void ExclusionDrawnOnTheSchedule_ReachesTheEngine_AndReadsBackTheSame()
+        {
+            const string volumeGuid = @"\\?\Volume{0b1c2d3e-0000-0000-0000-000000000001}\";
+            var settingsManager = (SettingsManager)Container.Get<ISettingsManager>();
+            var volume = new VolumeViewModel(new VolumeData { VolGUID = volumeGuid, DriveLetter = "C" }, ScheduleManager.GetInstance());
+            settingsManager.VolumeHealthDetails.Add(volume);
+            Engine(ID_SCHEDULE_DATA, new XElement("Schedule"));
+            volume.LoadExclusionSpans();
+            Schedule schedule = InitializedSettings().Schedule;
+            schedule.IsWeekly = true;
+
+            schedule.StartSelection(1, 2);
+            schedule.EndSelection(1, 5);
+
+            XElement saved = SavedSchedule();
+            XElement job = saved.Elements("Job").Single();
+            Assert.Equal(volumeGuid, job.Element("VolumeGuid").Value);
+            Assert.Equal(((int)DkJobType.DKTYPE_IDLE).ToString(), job.Element("JobType").Value);
+            XElement trigger = job.Element("Triggers").Elements("Trigger").Single();
+            Assert.Equal(new[] { "Weekly", "01:00:00", "02:59:59", "Mon", "Mon" },
+                new[] { "Type", "StartTime", "EndTime", "StartDay", "EndDay" }.Select(name => trigger.Element(name).Value));
+
+            Engine(ID_SCHEDULE_DATA, saved);
+            volume.LoadExclusionSpans();
+            Schedule readBack = InitializedSettings().Schedule;
+            readBack.LoadExclusions();
+
+            Assert.Equal(Enumerable.Range(0, 48).Select(slot => (byte)(slot >= 2 && slot <= 5 ? 1 : 0)), readBack.GetDaySchedule(1).TimeSlots);
+            Assert.All(new[] { 0, 2, 3, 4, 5, 6 }, day => Assert.DoesNotContain((byte)1, readBack.GetDaySchedule(day).TimeSlots));
+        }
+
         // The disk health settings show the engine's alert configuration and send back what the user changed
         // when the screen closes.
         [Fact]

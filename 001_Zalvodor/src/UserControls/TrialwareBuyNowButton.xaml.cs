@@ -45,8 +45,8 @@ namespace Zalvodor.UserControls
 			}
 			catch (Exception)
 			{
-				MessageDialog.ShowDialog(Resources.Command_BuyNow_AccessibilityText,
-					string.Format(Resources.OnlineStoreConnectionErrorMessage, _productData.OnlineStoreUrl),
+				MessageDialog.ShowDialog(Properties.Resources.Command_BuyNow_AccessibilityText,
+					string.Format(Properties.Resources.OnlineStoreConnectionErrorMessage, _productData.OnlineStoreUrl),
 					null, MessageDialogImage.Error, MessageDialogButtons.Ok, null, null);
 			}
 

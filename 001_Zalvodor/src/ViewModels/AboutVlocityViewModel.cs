@@ -9,7 +9,6 @@ using System.ComponentModel.Composition;
 using System.Reflection;
 using Zalvodor.Contracts;
 using Zalvodor.Framework;
-using Zalvodor.Interop;
 using Zalvodor.Properties;
 using Zalvodor.Utils;
 

@@ -4,7 +4,6 @@ using Zalvodor.Framework;
 using Zalvodor.Properties;
 using Zalvodor.Utils;
 using DkUserCtrl;
-using DkUserCtrl.DataList;
 
 namespace Zalvodor.ViewModels
 {

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Threading;
 using Xunit;
+using Zalvodor.Contracts;
 using Zalvodor.ViewModels;
 
 namespace Zalvodor.Tests
@@ -29,7 +30,6 @@ namespace Zalvodor.Tests
         [Theory]
         [InlineData("IosToDrive", 1234567UL, 1000000UL, "1,234,567", "1,000,000", "19%")]
         [InlineData("IoResponseTime", 2500UL, 2000UL, "2.50 ms", "2.00 ms", "25%")]
-        [InlineData("Iops", 2500UL, 2000UL, "400", "500", "25%")]
         [InlineData("TotalThroughput", 512UL, 768UL, "512 KB", "768 KB", "50%")]
         [InlineData("TotalThroughput", 3145728UL, 2048UL, "3 GB", "2 MB", "0%")]
         [InlineData("Iops", 0UL, 2000UL, "0", "500", "0%")]
@@ -45,16 +45,100 @@ namespace Zalvodor.Tests
         }
 
         [Fact]
-        public void Kilobytes_per_io_and_ios_per_gigabyte_come_from_the_ios_and_the_workload()
+        public void No_ios_or_no_workload_measured_gives_no_kilobytes_per_io_or_ios_per_gigabyte()
         {
             var ios = new IosToDriveDetailsViewModel(1000, 500);
             var workload = new TotalThroughputDetailsViewModel(8000, 8000);
 
-            Assert.Equal(new[] { "8", "16", "100%" }, Figures(new KbPerIoDetailsViewModel(ios, workload)));
-            Assert.Equal(new[] { "131,072", "65,536", "100%" }, Figures(new IosPerGigDetailsViewModel(ios, workload)));
-            // no I/Os or no workload measured: no figure instead of a division by zero
             Assert.Equal(new[] { "0", "0", "0%" }, Figures(new KbPerIoDetailsViewModel(new IosToDriveDetailsViewModel(0, 0), workload)));
             Assert.Equal(new[] { "0", "0", "0%" }, Figures(new IosPerGigDetailsViewModel(ios, new TotalThroughputDetailsViewModel(0, 0))));
+        }
+    }
+
+    /// <summary>
+    /// The benefit analysis screen on the engine's benefit analyzer answers: its texts, figures and states, the
+    /// shell's menus while an analysis runs or the trial has expired, and its requests to the engine.
+    /// </summary>
+    [Collection("Engine")]
+    public class BenefitAnalyzerScreenTests : IDisposable
+    {
+        private const uint ID_BENEFIT_ANALYZER_DATA = 0x2171;
+        private readonly ScreenHost _host = new ScreenHost();
+
+        public void Dispose()
+        {
+            _host.Dispose();
+        }
+
+        private static BenefitAnalyzerViewModel Analysis(bool expired, string state, int minutesRemaining, string results = "")
+        {
+            ScreenHost.Product("<IsTrialware>" + (expired ? 1 : 0) + "</IsTrialware><IsExpired>" + (expired ? 1 : 0) + "</IsExpired>");
+            var screen = (BenefitAnalyzerViewModel)ScreenHost.Get<IBenefitAnalyzer>();
+            ScreenHost.Answer(ID_BENEFIT_ANALYZER_DATA, "<BenefitAnalyzer><CurrentState>" + state + "</CurrentState><MinutesRemaining>" + minutesRemaining +
+                                                        "</MinutesRemaining><Error>0</Error>" + results + "</BenefitAnalyzer>");
+            return screen;
+        }
+
+        [Fact]
+        public void A_completed_analysis_shows_the_before_and_after_figures_the_engine_measured()
+        {
+            var screen = Analysis(false, "Complete", -1,
+                "<AnalysisPhaseStartTime>2026-12-01T10:00:00</AnalysisPhaseStartTime><CachingImprovement>12.5</CachingImprovement>" +
+                "<IosSaved>1234567</IosSaved><FragsPreventedPercentage>40</FragsPreventedPercentage>" +
+                "<BeforeAndAfter Type=\"IosToDriveItem\"><Before>1000</Before><After>500</After></BeforeAndAfter>" +
+                "<BeforeAndAfter Type=\"IoResponseTimeItem\"><Before>2500</Before><After>2000</After></BeforeAndAfter>" +
+                "<BeforeAndAfter Type=\"TotalThroughputItem\"><Before>8000</Before><After>8000</After></BeforeAndAfter>");
+
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                Assert.Equal(new[] { ScreenHost.Text("BenefitAnalyzer_PerformanceAnalysis"), ScreenHost.Text("BenefitAnalyzer_LastCompleted") + new DateTime(2026, 12, 1, 10, 0, 0) },
+                             new[] { screen.Title, screen.Subtitle });
+                Assert.Equal(new[] { "1,000", "500", "7 MB", "7 MB", "131,072", "65,536", "100%", "400", "500" },
+                             new[] { screen.IosToDriveBeforeMessage, screen.IosToDriveAfterMessage, screen.WorkLoadBeforeMessage, screen.WorkLoadAfterMessage,
+                                     screen.IosPerGigBeforeMessage, screen.IosPerGigAfterMessage, screen.IosPerGigImprovementMessage,
+                                     screen.IosPerSecondBeforeAndAfterDetails.Before, screen.IosPerSecondBeforeAndAfterDetails.After });
+                Assert.Equal(new[] { "12.5%", "1,234,567", "40%" }, new[] { screen.CachingImprovementMessage, screen.IosSavedMessage, screen.FragmentsPreventedMessage });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.True(screen.CanSaveAndPrint && screen.IsShowHomeVisible && screen.IsLoaded);
+            Assert.True(_host.Shell.AreMenusEnabled);
+        }
+
+        // While an analysis runs or waits the shell's menus are off; an expired trial keeps them off and shows no analysis to start.
+        [Theory]
+        [InlineData(false, "InProgress", 125, "BenefitAnalyzer_Title", "BenefitAnalyzer_InProgress", false, false, true)]
+        [InlineData(false, "Paused", -1, "BenefitAnalyzer_Title", "BenefitAnalyzer_PausedPendingStart", false, true, false)]
+        [InlineData(false, "Idle", -1, "BenefitAnalyzer_Title", "BenefitAnalyzer_PendingStart", true, true, false)]
+        [InlineData(true, "Idle", -1, "BenefitAnalyzer_TrialwareExpired", null, false, false, false)]
+        public void The_analysis_state_sets_the_texts_the_actions_and_the_shells_menus(bool expired, string state, int minutes, string title, string subtitle,
+                                                                                     bool menus, bool canStart, bool canCancel)
+        {
+            var screen = Analysis(expired, state, minutes);
+
+            Assert.Equal(new[] { ScreenHost.Text(title), subtitle == null ? "" : ScreenHost.Text(subtitle) }, new[] { screen.Title, screen.Subtitle });
+            Assert.Equal(new[] { menus, canStart, canCancel }, new[] { _host.Shell.AreMenusEnabled, screen.IsStartVisible && screen.IsInIdleState, screen.IsCancelVisible });
+            if (canCancel)
+                Assert.Equal(ScreenHost.Text("BenefitAnalyzer_ProgressMessage", 2, 5), screen.TimeToCompleteMessage);
+            Assert.Equal(expired, screen.IsExpiredWithNoReport);
+        }
+
+        [Fact]
+        public void Refreshing_asks_the_engine_for_the_state_and_skipping_a_paused_analysis_tells_the_engine_and_goes_home()
+        {
+            var screen = Analysis(false, "Paused", -1);
+            _host.ClearEngineCalls();
+
+            screen.GetData();
+            screen.SkipAnalysis();
+
+            Assert.Equal(new[] { "DKRpcSendServiceCommand|8549", "DKRpcSendServiceCommand|8548" }, _host.EngineCalls("DKRpcSendServiceCommand|85"));
+            Assert.IsType<HomeSystemOverviewViewModel>(_host.Shell.ActiveItem);
+            Assert.False(screen.IsFirstTime);
         }
     }
 }

@@ -141,4 +141,37 @@ namespace Zalvodor.Tests
             Assert.False(screen.IsFirstTime);
         }
     }
+
+    /// <summary>
+    /// The trialware benefit analysis screen: the trial's days and expiry as the engine reports them, and the time
+    /// left of a running analysis.
+    /// </summary>
+    [Collection("Engine")]
+    public class TrialwareBenefitAnalysisTests : IDisposable
+    {
+        private readonly ScreenHost _host = new ScreenHost();
+
+        public void Dispose()
+        {
+            _host.Dispose();
+        }
+
+        [Theory]
+        [InlineData(1, false, 0, 2, 5, "Trialware_Message_WillExpireOneDay", "TrialwareBenefitAnalysisViewModel_TimeRemainingInHoursMinutes")]
+        [InlineData(12, false, 2, 23, 0, "Trialware_Message_WillExpire", "TrialwareBenefitAnalysisViewModel_TimeRemainingInDaysHoursMinutes")]
+        [InlineData(0, true, 3, 0, 0, "Trialware_Message_WillExpire", "TrialwareBenefitAnalysisViewModel_TimeRemainingInDaysHoursMinutes")]
+        public void The_trial_comes_from_the_engine_and_the_remaining_time_is_told_in_days_only_when_there_are_some(
+            int daysLeft, bool expired, int days, int hours, int minutes, string trialText, string remainingText)
+        {
+            ScreenHost.Product("<IsTrialware>1</IsTrialware><IsExpired>" + (expired ? 1 : 0) + "</IsExpired><TrialDaysLeft>" + daysLeft + "</TrialDaysLeft>");
+            var productData = (ProductData)ScreenHost.Get<IProductData>();
+            var screen = (TrialwareBenefitAnalysisViewModel)ScreenHost.Get<ITrialwareBenefitAnalyis>();
+            productData.TimeToCompleteBenefitAnalysis = new TimeSpan(days, hours, minutes, 0);
+
+            Assert.Equal(expired, screen.IsExpired);
+            Assert.False(screen.CanGoHome);
+            Assert.Equal(ScreenHost.Text(trialText, daysLeft), screen.DaysUntilTrialwareExpiresMessageText);
+            Assert.Equal(days > 0 ? ScreenHost.Text(remainingText, days, hours, minutes) : ScreenHost.Text(remainingText, hours, minutes), screen.TimeRemainingText);
+        }
+    }
 }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Zalvodor.Contracts;
-using Zalvodor.Logic;
 using Zalvodor.Properties;
 using Zalvodor.ViewModels;
 using DkUserCtrl;
@@ -88,7 +87,7 @@ namespace Zalvodor.Views
       else if (_viewModel.ShowSCSISmartDetails)
       {
         var scsiDetail = (SCSIDetail)SCSIDetailsList.SelectedItem;
-        SelectedSmartDetailsMessageText.Text = scsiDetail != null ? scsiDetail.Description : Resources.Common_NoDataAvailable_Sentence;
+        SelectedSmartDetailsMessageText.Text = scsiDetail != null ? scsiDetail.Description : Properties.Resources.Common_NoDataAvailable_Sentence;
       }
     }
 

@@ -27,7 +27,6 @@ namespace Zalvodor.Tests
         private const uint ID_PRODUCT_STATUS = 0x22E5;
 
         private static readonly ResourceManager Texts = new ResourceManager("Zalvodor.Properties.Resources", typeof(ProductData).Assembly);
-        private static readonly object ContainerLock = new object();
 
         private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "ActivationTests-" + Guid.NewGuid().ToString("N") + ".log");
         private readonly ActivationData _activationData;
@@ -35,30 +34,26 @@ namespace Zalvodor.Tests
         public ActivationTests()
         {
             Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
-            _activationData = SharedProductData().ActivationData;
+            // Container.InitializeWithMef composes the entry assembly and a WindowManager (a WPF type Mono cannot
+            // load); each test hands the static Container a composition of the exe's ProductData export instead.
+            ContainerField().SetValue(null, new CompositionContainer(new TypeCatalog(typeof(ProductData))));
+            _activationData = ((ProductData)Container.Get<IProductData>()).ActivationData;
         }
 
         public void Dispose()
         {
-            // The screens made here stay subscribed to the shared ActivationData; a licence answer of another test
-            // must not reach them (they would ask the missing shell for the next screen).
+            // The screens made here stay subscribed to this ActivationData; a licence answer of a later test must not
+            // reach them (they would ask the missing shell for the next screen).
             typeof(ActivationData).GetField("LicenseUpdated", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_activationData, null);
+            ContainerField().SetValue(null, null);
             Environment.SetEnvironmentVariable("MRPC_LOG", null);
             Environment.SetEnvironmentVariable("MRPC_RESULT", null);
             File.Delete(_mrpcLog);
         }
 
-        private static ProductData SharedProductData()
+        private static FieldInfo ContainerField()
         {
-            lock (ContainerLock)
-            {
-                // Container.InitializeWithMef composes the entry assembly and a WindowManager (a WPF type Mono cannot
-                // load); the tests hand the static Container a composition of the exe's ProductData export instead.
-                var field = typeof(Container).GetField("_container", BindingFlags.Static | BindingFlags.NonPublic);
-                if (field.GetValue(null) == null)
-                    field.SetValue(null, new CompositionContainer(new TypeCatalog(typeof(ProductData))));
-                return (ProductData)Container.Get<IProductData>();
-            }
+            return typeof(Container).GetField("_container", BindingFlags.Static | BindingFlags.NonPublic);
         }
 
         /// <summary>

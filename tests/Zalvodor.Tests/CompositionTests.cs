@@ -156,5 +156,33 @@ namespace Zalvodor.Tests
                 Assert.True(faults.Count == 0, string.Join("; ", faults));
             }
         }
+
+        [Fact]
+        public void Every_screen_view_model_has_the_view_ViewLocator_looks_for()
+        {
+            PEReader pe;
+            var exe = Load(out pe);
+            using (pe)
+            {
+                // What the shell, the windows and View.Model show: screens, child screens, the exported windows and
+                // the benefit analyzer's before/after panes.
+                var screens = exe.Types
+                    .Where(t => t.Key.StartsWith("Zalvodor.ViewModels.") && t.Key.EndsWith("ViewModel")
+                                && (t.Value.Attributes & TypeAttributes.Abstract) == 0)
+                    .Where(t =>
+                    {
+                        var ancestry = exe.Ancestry(t.Key);
+                        return ancestry.Contains(typeof(IScreen).FullName) || ancestry.Contains(typeof(IChildScreen).FullName)
+                               || ancestry.Contains("Zalvodor.ViewModels.BeforeAndAfterDetailsViewModel") || exe.Exports(t.Value).Any();
+                    })
+                    .Select(t => t.Key)
+                    .ToList();
+                Assert.Contains("Zalvodor.ViewModels.ShellViewModel", screens);
+
+                // ViewLocator's rule: the view model's full name without "Model".
+                var missing = screens.Select(name => name.Replace("Model", string.Empty)).Where(view => !exe.Types.ContainsKey(view)).ToList();
+                Assert.True(missing.Count == 0, "No view: " + string.Join(", ", missing));
+            }
+        }
     }
 }

@@ -32,12 +32,12 @@ namespace Zalvodor.Tests
             Directory.CreateDirectory(_dir);
             _mrpcLog = Path.Combine(_dir, "mrpc.log");
             Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
-            SettingsScreenTests.Compose();
+            SettingsScreenTests.Compose(_mrpcLog);
         }
 
         public void Dispose()
         {
-            SettingsScreenTests.Decompose();
+            SettingsScreenTests.DetachUi();
             Environment.SetEnvironmentVariable("MRPC_LOG", null);
             LogHelper.Close();
             Directory.Delete(_dir, true);

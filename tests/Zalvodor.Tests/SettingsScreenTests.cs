@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Reflection;
 using System.Xml.Linq;
@@ -36,33 +38,68 @@ namespace Zalvodor.Tests
             Directory.CreateDirectory(_dir);
             _mrpcLog = Path.Combine(_dir, "mrpc.log");
             Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
-            Compose();
+            Compose(_mrpcLog);
         }
 
         public void Dispose()
         {
-            Decompose();
+            DetachUi();
             Environment.SetEnvironmentVariable("MRPC_LOG", null);
             LogHelper.Close();
             Directory.Delete(_dir, true);
         }
 
         /// <summary>
-        /// The container the screens take their managers from, composed for each test from the parts they use.
-        /// (Container.InitializeWithMef also makes the WPF WindowManager, which Mono cannot load.)
+        /// The container the screens take their managers from, composed once for the run: the program's ProductData part
+        /// (shared with the other tests that use the Container) and a SettingsManager. (Container.InitializeWithMef also
+        /// makes the WPF WindowManager, which Mono cannot load.) A product data made here asks the engine for its
+        /// activation data on worker tasks (ApiHelper): those requests are awaited, so that none reaches a later test's log.
         /// </summary>
-        internal static void Compose()
+        internal static void Compose(string mrpcLog)
         {
-            ContainerField().SetValue(null, new CompositionContainer(new TypeCatalog(typeof(SettingsManager), typeof(ProductData))));
+            lock (typeof(Container))
+            {
+                var container = (CompositionContainer)ContainerField().GetValue(null);
+                bool isNew = container == null;
+                if (isNew)
+                {
+                    container = new CompositionContainer(new TypeCatalog(typeof(ProductData)));
+                    ContainerField().SetValue(null, container);
+                }
+                if (container.GetExports<ISettingsManager>().Any())
+                    return;
+                var batch = new CompositionBatch();
+                batch.AddExportedValue<ISettingsManager>(new SettingsManager());
+                container.Compose(batch);
+                if (isNew)
+                {
+                    EngineGets(mrpcLog, "DKRpcSendServiceCommand\t" + (uint)RPCCommandIDs.ID_AL_CMD_GET_ACTIVATION_DATA);
+                    EngineGets(mrpcLog, "DKRpcSendServiceCommand\t" + 0x22D1);
+                }
+            }
         }
 
         /// <summary>
-        /// The UI parts a test made (SettingsManager, ProductData, the screens) listen to the managers' static events and
-        /// would go on reacting to later tests' engine answers: they are taken off those events, and the container dropped.
+        /// Waits up to ten seconds for the engine log to hold the given call.
         /// </summary>
-        internal static void Decompose()
+        private static bool EngineGets(string mrpcLog, string call)
         {
-            ContainerField().SetValue(null, null);
+            for (int i = 0; i < 100; i++)
+            {
+                if (File.Exists(mrpcLog) && File.ReadAllLines(mrpcLog).Contains(call))
+                    return true;
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The settings manager and the screens listen to the managers' static events and to the product data, and would
+        /// go on reacting to later tests' engine answers: after each test they are taken off those events. The shared
+        /// product data and its activation data keep theirs.
+        /// </summary>
+        internal static void DetachUi()
+        {
             Type[] types;
             try
             {
@@ -73,20 +110,29 @@ namespace Zalvodor.Tests
                 types = e.Types.Where(t => t != null).ToArray();
             }
             foreach (Type type in types.Where(t => t.Namespace == "DkUserCtrl" && !t.ContainsGenericParameters).Concat(new[] { typeof(RpcCommMgr) }))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (type.GetEvent(field.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                        field.SetValue(null, WithoutUi((Delegate)field.GetValue(null)));
+
+            var productData = (ProductData)Container.Get<IProductData>();
+            FieldInfo loaded = typeof(ProductData).GetField("ProductDataLoaded", BindingFlags.Instance | BindingFlags.NonPublic);
+            loaded.SetValue(productData, WithoutUi((Delegate)loaded.GetValue(productData)));
+        }
+
+        private static Delegate WithoutUi(Delegate handlers)
+        {
+            if (handlers == null)
+                return null;
+            Delegate kept = null;
+            foreach (Delegate handler in handlers.GetInvocationList())
             {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(f => type.GetEvent(f.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) != null))
-                {
-                    var handlers = (Delegate)field.GetValue(null);
-                    if (handlers == null)
-                        continue;
-                    Delegate kept = null;
-                    foreach (Delegate handler in handlers.GetInvocationList())
-                        if (handler.Target == null || handler.Target.GetType().Namespace != typeof(SettingsManager).Namespace)
-                            kept = Delegate.Combine(kept, handler);
-                    field.SetValue(null, kept);
-                }
+                object target = handler.Target;
+                bool isUi = target != null && target.GetType().Namespace == typeof(SettingsManager).Namespace
+                    && !(target is ProductData) && !(target is ActivationData);
+                if (!isUi)
+                    kept = Delegate.Combine(kept, handler);
             }
+            return kept;
         }
 
         private static FieldInfo ContainerField()

@@ -152,6 +152,8 @@ namespace Zalvodor
 
 		private void InitLogFile()
 		{
+			CreateLogFolder();
+
 			LogHelper.InitLogFile(ProductInfoHelper.LogFilePath, LogLevel.Error
                                  , AppConstants.EVENT_LOG_SOURCE
                                  , AppConstants.EVENT_LOG_EVENT_ID);

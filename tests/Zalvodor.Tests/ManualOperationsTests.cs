@@ -8,7 +8,7 @@ namespace Zalvodor.Tests
 {
     /// <summary>
     /// The manual operations screen: a job on the selected volume goes to the engine as that volume's
-    /// command, and the screen follows the engine's answers about the job.
+    /// command, and the screen follows the engine's answers about the job; the disks the volumes are on.
     /// </summary>
     [Collection("Engine")]
     public class ManualOperationsTests : IDisposable
@@ -81,5 +81,22 @@ namespace Zalvodor.Tests
             Assert.Equal(ScreenHost.Text("VolumeViewModel_SpaceReclamationCompleted", "D"), _screen.ProcessMessage);
             Assert.Equal(ScreenHost.Text("VolumeViewModel_ClustersMarkedFoReclamation"), _screen.RecordsProcessedLabel);
         }
-    }
+    
+        // A disk lists the volume list's volumes whose GUIDs the engine gives in its "\\?\Volume{...}\" form, and its
+        // health monitoring is told apart for solid-state disks, disks that cannot be monitored, and the user's choice.
+        [Theory]
+        [InlineData(DISK_TYPE.HDD, MonitorStatus.Enable, "Common_Enabled")]
+        [InlineData(DISK_TYPE.HDD, MonitorStatus.Disable, "Common_Disabled")]
+        [InlineData(DISK_TYPE.HDD, MonitorStatus.NotSupport, "Common_Unavailable")]
+        [InlineData(DISK_TYPE.SSD, MonitorStatus.Enable, "Common_NotSupported")]
+        public void A_disk_shows_its_volumes_and_its_health_monitoring(DISK_TYPE type, MonitorStatus monitor, string monitoring)
+        {
+            var disk = new DiskViewModel(new DiskHealthData { DiskGuid = "{DISK-1}", DiskType = type, volumeGuidList = { "\\\\?\\Volume" + D + "\\" } },
+                                         new MonitorDisk { DiskGuid = "{DISK-1}", MonitorDiskHealth = monitor }, (SettingsManager)ScreenHost.Get<ISettingsManager>());
+
+            Assert.Same(_d, Assert.Single(disk.DiskVolumes));
+            Assert.Equal(ScreenHost.Text(monitoring), disk.DiskHealthMonitoringStatus);
+            Assert.Equal(monitor == MonitorStatus.Enable && type == DISK_TYPE.HDD, disk.IsMonitoringDiskHealth);
+        }
+}
 }

@@ -106,7 +106,7 @@ namespace Zalvodor.ViewModels
             }
             AlertHistory = _selectedAlertLevel.Level == AlertLevel.None
                 ? history
-                : history.Where(alert => alert.Level == _selectedAlertLevel.AlertLevelText).ToList();
+                : history.Where(alert => alert.Level == _selectedAlertLevel.Level.ToString()).ToList();
             NotifyOfPropertyChange(() => AlertHistory);
         }
 

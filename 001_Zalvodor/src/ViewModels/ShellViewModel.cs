@@ -568,6 +568,11 @@ namespace Zalvodor.ViewModels
             Process.Start(_productData.CheckForUpdatesUrl);
         }
 
+        public void ShowDebugWindow()
+        {
+            DebugWindow.GetDebugWindow().Show();
+        }
+
         public bool IsDebugBuild
         {
             get
@@ -653,6 +658,11 @@ namespace Zalvodor.ViewModels
             BenefitAnalyzerViewModel benefitAnalyzerViewModel = (BenefitAnalyzerViewModel)screen;
             benefitAnalyzerViewModel.IsEmbedded = true;
             ActivateContentItem(screen);
+        }
+
+        public void ShowTrialwareReport()
+        {
+            ActivateContentItem((DkScreen)Container.Get<ITrialwareBenefitAnalyis>());
         }
         #endregion
 

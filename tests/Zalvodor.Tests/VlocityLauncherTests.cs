@@ -47,6 +47,9 @@ namespace Zalvodor.Tests
                     launcher.WaitForExit();
                     Assert.Contains("Attempting to start service : V-locity", output);
                 }
+                // The launcher does not wait for the opener it starts.
+                for (int i = 0; i < 100 && !File.Exists(marker); i++)
+                    System.Threading.Thread.Sleep(100);
                 Assert.True(File.Exists(marker), "http://localhost:24680 was not opened");
             }
             finally

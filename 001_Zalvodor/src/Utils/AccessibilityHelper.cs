@@ -11,7 +11,7 @@ namespace Zalvodor.Utils
 {
     public static class AccessibilityHelper
     {
-        private static readonly Uri HighContrastThemeUri = new Uri("/PresentationFramework.Classic;component/themes/classic.xaml", UriKind.Relative);
+        private static readonly Uri HighContrastThemeUri = new Uri("/PresentationFramework.Classic;v4.0.0.0;31bf3856ad364e35;component/themes/classic.xaml", UriKind.Relative);
 
         private static ResourceDictionary _highContrastTheme;
 

@@ -3,11 +3,14 @@
  * registers its handle with RpcCommMgr (RegisterWindowForCallback); each WM_COPYDATA the engine
  * sends to it carries a command id (dwData) and the answer's XML as UTF-16 text (lpData, cbData
  * bytes), which it hands to RpcCommMgr.CallBack, where the managers pick it up from UIUpdate.
- * Stop unregisters and closes the window. One instance (GetInstance), created by App once
- * RpcCommMgr.Init has succeeded.
+ * The window has its own thread and message loop, so answers arrive while the UI thread waits for
+ * them (App.CheckConnectionState). Stop unregisters, closes the window and ends that loop. One
+ * instance (GetInstance), created by App once RpcCommMgr.Init has succeeded.
  */
 using System;
 using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Threading;
 using System.Windows.Forms;
 using Zalvodor.Core;
 
@@ -19,6 +22,7 @@ namespace DkUserCtrl
         private static readonly IntPtr HWND_MESSAGE = new IntPtr(-3);
 
         private static CommManager _instance;
+        private Dispatcher _dispatcher;
 
         [StructLayout(LayoutKind.Sequential)]
         private struct COPYDATASTRUCT
@@ -30,7 +34,15 @@ namespace DkUserCtrl
 
         private CommManager()
         {
-            CreateHandle(new CreateParams { Caption = "Zalvodor.CommManager", Parent = HWND_MESSAGE });
+            var created = new ManualResetEvent(false);
+            new Thread(() =>
+            {
+                CreateHandle(new CreateParams { Caption = "Zalvodor.CommManager", Parent = HWND_MESSAGE });
+                _dispatcher = Dispatcher.CurrentDispatcher;
+                created.Set();
+                Dispatcher.Run();
+            }) { IsBackground = true, Name = "CommManager" }.Start();
+            created.WaitOne();
             RpcCommMgr.GetInstance().RegisterWindowForCallback(Handle);
         }
 
@@ -49,7 +61,8 @@ namespace DkUserCtrl
                 return;
 
             RpcCommMgr.GetInstance().RegisterWindowForCallback(IntPtr.Zero);
-            DestroyHandle();
+            _dispatcher.BeginInvoke(new Action(DestroyHandle));
+            _dispatcher.BeginInvokeShutdown(DispatcherPriority.Normal);
         }
 
         protected override void WndProc(ref Message m)

@@ -33,6 +33,8 @@ namespace Zalvodor.Views
       _settingsManager = (SettingsManager)Zalvodor.Framework.Container.Get<ISettingsManager>();
       _volumeList = _settingsManager.VolumeHealthDetails;
       _volumeDataManager = VolumeDataManager.GetInstance();
+      // One window for the whole run: closing it hides it, so Help > Debug can show it again.
+      Closing += (sender, e) => { e.Cancel = true; Hide(); };
     }
 
     public static DebugWindow GetDebugWindow()

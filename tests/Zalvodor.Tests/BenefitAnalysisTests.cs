@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Globalization;
 using System.Threading;
 using Xunit;
@@ -172,6 +173,34 @@ namespace Zalvodor.Tests
             Assert.False(screen.CanGoHome);
             Assert.Equal(ScreenHost.Text(trialText, daysLeft), screen.DaysUntilTrialwareExpiresMessageText);
             Assert.Equal(days > 0 ? ScreenHost.Text(remainingText, days, hours, minutes) : ScreenHost.Text(remainingText, hours, minutes), screen.TimeRemainingText);
+        }
+
+        [Fact]
+        public void A_started_analysis_is_kept_in_the_user_settings_and_resumed_with_its_remaining_time_after_a_restart()
+        {
+            var settings = (ApplicationSettingsBase)typeof(ProductData).Assembly.GetType("Zalvodor.Properties.Settings").GetProperty("Default").GetValue(null);
+            var productData = (ProductData)ScreenHost.Get<IProductData>();
+            try
+            {
+                productData.IsBenefitAnalyzerStarted = true;
+                productData.TimeToCompleteBenefitAnalysis = new TimeSpan(2, 5, 7, 0);
+                settings.Save();
+                // The console closes: what it held in memory is lost, the next start reads the saved settings.
+                productData.IsBenefitAnalyzerStarted = false;
+                productData.TimeToCompleteBenefitAnalysis = TimeSpan.Zero;
+                settings.Reload();
+
+                var screen = new TrialwareBenefitAnalysisViewModel();
+
+                Assert.True(screen.IsBenefitAnalyzerStarted);
+                Assert.Equal(ScreenHost.Text("TrialwareBenefitAnalysisViewModel_TimeRemainingInDaysHoursMinutes", 2, 5, 7), screen.TimeRemainingText);
+            }
+            finally
+            {
+                productData.IsBenefitAnalyzerStarted = false;
+                productData.TimeToCompleteBenefitAnalysis = TimeSpan.Zero;
+                settings.Save();
+            }
         }
     }
 }

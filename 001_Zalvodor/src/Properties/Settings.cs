@@ -1,6 +1,6 @@
 /*
  * The console's own settings (window placement, expanded sections, first-start flags, per-language
- * minimum window widths), kept per user by ApplicationSettingsBase. App upgrades them from the
+ * minimum window widths, the trialware benefit analysis' progress), kept per user by ApplicationSettingsBase. App upgrades them from the
  * previous version's file once (UpgradeRequired) and saves them on exit.
  */
 namespace Zalvodor.Properties
@@ -493,6 +493,30 @@ namespace Zalvodor.Properties
         {
             get { return ((bool)(this["Schedule_Is12HourClock"])); }
             set { this["Schedule_Is12HourClock"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool IsBenefitAnalyzerStarted
+        {
+            get { return ((bool)(this["IsBenefitAnalyzerStarted"])); }
+            set { this["IsBenefitAnalyzerStarted"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool IsBenefitAnalyzerCompleted
+        {
+            get { return ((bool)(this["IsBenefitAnalyzerCompleted"])); }
+            set { this["IsBenefitAnalyzerCompleted"] = value; }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("00:00:00")]
+        public global::System.TimeSpan TimeToCompleteBenefitAnalysis
+        {
+            get { return ((global::System.TimeSpan)(this["TimeToCompleteBenefitAnalysis"])); }
+            set { this["TimeToCompleteBenefitAnalysis"] = value; }
         }
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]

@@ -4,6 +4,7 @@ using System.Globalization;
 using DkUserCtrl;
 using Zalvodor.Contracts;
 using Zalvodor.Framework;
+using Zalvodor.Properties;
 using Zalvodor.Utils;
 
 namespace Zalvodor.ViewModels
@@ -13,7 +14,7 @@ namespace Zalvodor.ViewModels
     /// engine's product data as ProductManager keeps it, the activation state (ActivationData), the product
     /// key from the registry data SettingsManager hands over, and the reboot flag ServiceManager received.
     /// ProductDataLoaded is raised when the engine's product data has arrived. The trialware benefit analysis
-    /// keeps its progress here for the time the console runs.
+    /// keeps its progress in the user settings, which App saves at exit, so a started analysis survives a restart.
     /// </summary>
     [Export(typeof(IProductData))]
     public class ProductData : IProductData
@@ -108,9 +109,23 @@ namespace Zalvodor.ViewModels
 
         #region Trialware benefit analysis
 
-        public bool IsBenefitAnalyzerStarted { get; set; }
-        public bool IsBenefitAnalyzerCompleted { get; set; }
-        public TimeSpan TimeToCompleteBenefitAnalysis { get; set; }
+        public bool IsBenefitAnalyzerStarted
+        {
+            get { return Settings.Default.IsBenefitAnalyzerStarted; }
+            set { Settings.Default.IsBenefitAnalyzerStarted = value; }
+        }
+
+        public bool IsBenefitAnalyzerCompleted
+        {
+            get { return Settings.Default.IsBenefitAnalyzerCompleted; }
+            set { Settings.Default.IsBenefitAnalyzerCompleted = value; }
+        }
+
+        public TimeSpan TimeToCompleteBenefitAnalysis
+        {
+            get { return Settings.Default.TimeToCompleteBenefitAnalysis; }
+            set { Settings.Default.TimeToCompleteBenefitAnalysis = value; }
+        }
 
         #endregion
     }

@@ -32,7 +32,7 @@ namespace Zalvodor.ViewModels
             _productData.TimeToCompleteBenefitAnalysis =
                 _productData.TimeToCompleteBenefitAnalysis.Add(TimeSpan.FromMinutes(-1));
 
-            if ((int) _productData.TimeToCompleteBenefitAnalysis.TotalMinutes == 0)
+            if ((int) _productData.TimeToCompleteBenefitAnalysis.TotalMinutes <= 0)
             {
                 _productData.IsBenefitAnalyzerCompleted = true;
                 NotifyAllPropertiesChange();

@@ -72,6 +72,22 @@ namespace Zalvodor.Tests
                          _host.EngineCalls("DKRpcRequestDashboardData"));
         }
 
+        [Fact]
+        public void The_day_choice_named_last_7_days_asks_for_and_reports_the_last_7_days()
+        {
+            var home = (HomeSystemOverviewViewModel)ScreenHost.Get<IZalvodorHome>();
+            ScreenHost.Answer(ID_DASHBOARD_DATA, "<Dashboard><DBInitTimeGMT>" + new DateTime(2020, 1, 1).ToFileTimeUtc() + "</DBInitTimeGMT></Dashboard>");
+            _host.ClearEngineCalls();
+            string label = ScreenHost.Text("SystemOverviewView_Last_7_Days");
+
+            home.DayHourSelectionChanged(home.DayFilterValues.IndexOf(label), 0, DateTime.Today, DateTime.Today);
+
+            Assert.Equal(new[] { "DKRpcRequestDashboardData|" + (int)DkUserCtrl.DashboardDayType.DASHBOARD_7_DAYS + "|0|0|0|0|0|0" },
+                         _host.EngineCalls("DKRpcRequestDashboardData"));
+            Assert.Equal(ScreenHost.Text("Reports_DshBrd_Print_DayFrame") + label + " (" + DateTime.Now.AddDays(-7).ToShortDateString() + " - " +
+                         DateTime.Today.ToShortDateString() + ")", home.PrintableDateSelection);
+        }
+
         [Theory]
         [InlineData("ShowAverageIOTimeImprovement", ActivtyMonitorSection.IOAverages)]
         [InlineData("ShowFragmentationMitigation", ActivtyMonitorSection.SystemPerformanceImprovement)]

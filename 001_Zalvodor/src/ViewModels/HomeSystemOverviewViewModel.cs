@@ -712,9 +712,9 @@ namespace Zalvodor.ViewModels
 
         private static readonly List<string> _dayFilterValues = new List<string>
                                                              {
-                                                                 Resources.SystemOverviewView_Since_Installation//"Since Install" SinceInstall
+                                                                 Resources.SystemOverviewView_Last_7_Days//"Last 7 Days" Last7Days
+                                                                 ,Resources.SystemOverviewView_Since_Installation//"Since Install" SinceInstall
                                                                  ,Resources.SystemOverviewView_Last_24_Hours//"Last 24 Hours" Last24Hours
-                                                                 ,Resources.SystemOverviewView_Last_7_Days//"Last 7 Days" Last7Days
                                                                  ,Resources.SystemOverviewView_Last_30_Days//"Last 30 Days" Last30Days
                                                                  ,Resources.SystemOverviewView_Last_60_Days// "Last 60 Days" 
                                                                  ,Resources.SystemOverviewView_Last_3_Months// "Last 3 Months" 
@@ -732,9 +732,9 @@ namespace Zalvodor.ViewModels
                                                              };
 
         // First set of Date selection values:
+        // "Last 7 Days" Last7Days
         // "Since Install" SinceInstall
         // "Last 24 Hours" Last24Hours
-        // "Last 7 Days" Last7Days
         // "Last 30 Days" Last30Days
         // "Last 60 Days" 
         // "Last 3 Months" 

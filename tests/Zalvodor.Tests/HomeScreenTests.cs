@@ -33,8 +33,9 @@ namespace Zalvodor.Tests
                                   "<Iops>0</Iops><IOSavedTimeUSec>90061000000</IOSavedTimeUSec><HourlyData><iops>5</iops></HourlyData></Dashboard>";
             ScreenHost.Answer(ID_DASHBOARD_DATA, answer);
 
-            // the screen asked for its data when it was made
-            Assert.Single(_host.EngineCalls("DKRpcRequestDashboardData"));
+            // the screen asked for the last 7 days when it was made
+            Assert.Equal(new[] { "DKRpcRequestDashboardData|" + (int)DkUserCtrl.DashboardDayType.DASHBOARD_7_DAYS + "|0|0|0|0|0|0" },
+                         _host.EngineCalls("DKRpcRequestDashboardData"));
             Assert.Equal(1, hourlyUpdates);
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
@@ -58,7 +59,7 @@ namespace Zalvodor.Tests
         [Theory]
         [InlineData(3, 2, "3|0|0|2")]
         [InlineData(1, 4, "1|0|0|4")]
-        [InlineData(7, 0, "7|{0}|{1}|0")]
+        [InlineData(7, 0, "0|{0}|{1}|0")]
         public void The_period_chosen_on_the_dashboard_is_asked_of_the_engine(int dayIndex, int hourIndex, string request)
         {
             var home = (HomeSystemOverviewViewModel)ScreenHost.Get<IZalvodorHome>();

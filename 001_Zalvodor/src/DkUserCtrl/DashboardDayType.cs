@@ -5,13 +5,13 @@ namespace DkUserCtrl
     /// </summary>
     public enum DashboardDayType
     {
-        DASHBOARD_7_DAYS,
+        DASHBOARD_CUSTOM_RNG_DYS,
         DASHBOARD_SINCE_INSTALL,
         DASHBOARD_24_HOURS,
         DASHBOARD_30_DAYS,
         DASHBOARD_60_DAYS,
         DASHBOARD_90_DAYS,
         DASHBOARD_180_DAYS,
-        DASHBOARD_CUSTOM_RNG_DYS,
+        DASHBOARD_7_DAYS,
     }
 }

@@ -127,7 +127,7 @@ namespace Zalvodor.ViewModels
             if (IsActive)
             {
                 //Do not Auto refresh for custom choice
-                if (_daySelectionIndex == (int)DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS)
+                if (_daySelectionType == DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS)
                     return;
                 Refresh();
             }
@@ -706,6 +706,7 @@ namespace Zalvodor.ViewModels
         #endregion
 
         private int _daySelectionIndex;
+        private DashboardDayType _daySelectionType = DashboardDayType.DASHBOARD_7_DAYS;
         private int _hourSelectionIndex;
         private DateTime _startDate;
         private DateTime _endDate;
@@ -792,6 +793,7 @@ namespace Zalvodor.ViewModels
                     endTime = (ulong)endDate.ToFileTimeUtc();
                     break;
             }
+            _daySelectionType = day;
 
             switch (hourIndex)
             {
@@ -1299,7 +1301,7 @@ namespace Zalvodor.ViewModels
                 DateTime dtStart = DBInitTime.Date;
                 DateTime dtEnd = DateTime.Now.Date;
 
-                switch (_daySelectionIndex)
+                switch ((int)_daySelectionType)
                 {
                     case (int)DashboardDayType.DASHBOARD_24_HOURS:
                         dtStart = DateTime.Now.AddDays(-1).Date;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
 using Xunit;
@@ -14,7 +16,7 @@ namespace Zalvodor.Tests
     [Collection("Engine")]
     public class HomeScreenTests : IDisposable
     {
-        private const uint ID_DASHBOARD_DATA = 0x2151, ID_RES_USED_BY_DK = 0x2142;
+        private const uint ID_DASHBOARD_DATA = 0x2151, ID_RES_USED_BY_DK = 0x2142, ID_RW_SUMMARY = 0x2014;
         private readonly ScreenHost _host = new ScreenHost();
 
         public void Dispose()
@@ -126,6 +128,21 @@ namespace Zalvodor.Tests
             Assert.Equal(1, chartUpdates);
             Assert.Equal(3, monitor.ResourceUsageStats.Count);
             Assert.Equal(ScreenHost.Text("AvailableResourcesUsed_ChartTitle", 50.0, "Zalvodor", 5.0), monitor.AvailableResourcesUsedChartTitleText);
+        }
+
+        [Fact]
+        public void The_activity_monitor_notifies_its_fragment_breakdown_with_the_engines_new_answer()
+        {
+            var monitor = (ActivityMonitorViewModel)ScreenHost.Get<IActivityMonitor>();
+            _host.Shell.ShowActivityMonitorControl();
+            var stats = monitor.DefragmentationStats;
+            var notified = new List<string>();
+            ((INotifyPropertyChanged)stats).PropertyChanged += (s, e) => notified.Add(stats.PreventedByIntelliWrite + "/" + stats.EliminatedByDefragmentation);
+
+            ScreenHost.Answer(ID_RW_SUMMARY, "<RwSummary><FragsPreventedByIntelliWrite>6000</FragsPreventedByIntelliWrite>" +
+                                             "<FragsEliminatedByDefrag>300</FragsEliminatedByDefrag></RwSummary>");
+
+            Assert.Equal(new[] { 6000.ToString("n0") + "/" + 300.ToString("n0") }, notified);
         }
     }
 }

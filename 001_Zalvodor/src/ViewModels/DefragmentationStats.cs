@@ -7,7 +7,7 @@ namespace Zalvodor.ViewModels
     /// <summary>
     /// Fragments prevented and eliminated, from the engine's read/write summary of the time frame.
     /// </summary>
-    public class DefragmentationStats
+    public class DefragmentationStats : Framework.ViewModelBase
     {
         private readonly VolumeDataManager _volumeDataManager;
         private readonly StatTimeFrame _timeFrame;
@@ -30,6 +30,7 @@ namespace Zalvodor.ViewModels
             EliminatedByDefragmentationValue = summary.FragsEliminatedByDefrag;
             EliminatedByInstantDefragmentationValue = summary.FragsEliminatedByInstantDefrag;
             UnhandledFragmentsByJIT = summary.UnhandledFragsByJIT;
+            NotifyAllPropertiesChange();
             Updated?.Invoke();
         }
 

@@ -26,12 +26,18 @@ namespace Zalvodor.Views
                 viewModel.TelemetryUpdate += UpdateCharts;
         }
 
-        // The view model raises TelemetryUpdate when it has loaded the engine's CPU and I/O figures.
+        // The view model raises TelemetryUpdate when it has loaded the engine's CPU and I/O figures and refilled its
+        // lists in place; BindData resets each list's ItemsSource so the refilled list is drawn.
         private void UpdateCharts()
         {
             var viewModel = (TelemetryReportViewModel)DataContext;
             _cpuUsageChart.ProvideChartData(viewModel.CPUStats);
             _ioActivityChart.ProvideChartData(viewModel.IoStats);
+            _highAverageCPUList.BindData(viewModel.HighAverageCPUStats);
+            _highCumulativeIoList.BindData(viewModel.HighCumulativeIoProcesStats);
+            _cumulativeSplitIoList.BindData(viewModel.CumululativeSplitIoStats);
+            _fileTypeIoList.BindData(viewModel.FileTypeIoUtilization);
+            _fileTypeSplitIoList.BindData(viewModel.FileTypeSplitIoUtilization);
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
 using Xunit;
@@ -14,7 +16,7 @@ namespace Zalvodor.Tests
     [Collection("Engine")]
     public class HomeScreenTests : IDisposable
     {
-        private const uint ID_DASHBOARD_DATA = 0x2151, ID_RES_USED_BY_DK = 0x2142;
+        private const uint ID_DASHBOARD_DATA = 0x2151, ID_RES_USED_BY_DK = 0x2142, ID_RW_SUMMARY = 0x2014;
         private readonly ScreenHost _host = new ScreenHost();
 
         public void Dispose()
@@ -33,8 +35,9 @@ namespace Zalvodor.Tests
                                   "<Iops>0</Iops><IOSavedTimeUSec>90061000000</IOSavedTimeUSec><HourlyData><iops>5</iops></HourlyData></Dashboard>";
             ScreenHost.Answer(ID_DASHBOARD_DATA, answer);
 
-            // the screen asked for its data when it was made
-            Assert.Single(_host.EngineCalls("DKRpcRequestDashboardData"));
+            // the screen asked for the last 7 days when it was made
+            Assert.Equal(new[] { "DKRpcRequestDashboardData|" + (int)DkUserCtrl.DashboardDayType.DASHBOARD_7_DAYS + "|0|0|0|0|0|0" },
+                         _host.EngineCalls("DKRpcRequestDashboardData"));
             Assert.Equal(1, hourlyUpdates);
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
@@ -58,7 +61,7 @@ namespace Zalvodor.Tests
         [Theory]
         [InlineData(3, 2, "3|0|0|2")]
         [InlineData(1, 4, "1|0|0|4")]
-        [InlineData(7, 0, "7|{0}|{1}|0")]
+        [InlineData(7, 0, "0|{0}|{1}|0")]
         public void The_period_chosen_on_the_dashboard_is_asked_of_the_engine(int dayIndex, int hourIndex, string request)
         {
             var home = (HomeSystemOverviewViewModel)ScreenHost.Get<IZalvodorHome>();
@@ -70,6 +73,22 @@ namespace Zalvodor.Tests
 
             Assert.Equal(new[] { "DKRpcRequestDashboardData|" + string.Format(request, start.ToFileTimeUtc(), end.ToFileTimeUtc()) + "|0|0|0" },
                          _host.EngineCalls("DKRpcRequestDashboardData"));
+        }
+
+        [Fact]
+        public void The_day_choice_named_last_7_days_asks_for_and_reports_the_last_7_days()
+        {
+            var home = (HomeSystemOverviewViewModel)ScreenHost.Get<IZalvodorHome>();
+            ScreenHost.Answer(ID_DASHBOARD_DATA, "<Dashboard><DBInitTimeGMT>" + new DateTime(2020, 1, 1).ToFileTimeUtc() + "</DBInitTimeGMT></Dashboard>");
+            _host.ClearEngineCalls();
+            string label = ScreenHost.Text("SystemOverviewView_Last_7_Days");
+
+            home.DayHourSelectionChanged(home.DayFilterValues.IndexOf(label), 0, DateTime.Today, DateTime.Today);
+
+            Assert.Equal(new[] { "DKRpcRequestDashboardData|" + (int)DkUserCtrl.DashboardDayType.DASHBOARD_7_DAYS + "|0|0|0|0|0|0" },
+                         _host.EngineCalls("DKRpcRequestDashboardData"));
+            Assert.Equal(ScreenHost.Text("Reports_DshBrd_Print_DayFrame") + label + " (" + DateTime.Now.AddDays(-7).ToShortDateString() + " - " +
+                         DateTime.Today.ToShortDateString() + ")", home.PrintableDateSelection);
         }
 
         [Theory]
@@ -109,6 +128,21 @@ namespace Zalvodor.Tests
             Assert.Equal(1, chartUpdates);
             Assert.Equal(3, monitor.ResourceUsageStats.Count);
             Assert.Equal(ScreenHost.Text("AvailableResourcesUsed_ChartTitle", 50.0, "Zalvodor", 5.0), monitor.AvailableResourcesUsedChartTitleText);
+        }
+
+        [Fact]
+        public void The_activity_monitor_notifies_its_fragment_breakdown_with_the_engines_new_answer()
+        {
+            var monitor = (ActivityMonitorViewModel)ScreenHost.Get<IActivityMonitor>();
+            _host.Shell.ShowActivityMonitorControl();
+            var stats = monitor.DefragmentationStats;
+            var notified = new List<string>();
+            ((INotifyPropertyChanged)stats).PropertyChanged += (s, e) => notified.Add(stats.PreventedByIntelliWrite + "/" + stats.EliminatedByDefragmentation);
+
+            ScreenHost.Answer(ID_RW_SUMMARY, "<RwSummary><FragsPreventedByIntelliWrite>6000</FragsPreventedByIntelliWrite>" +
+                                             "<FragsEliminatedByDefrag>300</FragsEliminatedByDefrag></RwSummary>");
+
+            Assert.Equal(new[] { 6000.ToString("n0") + "/" + 300.ToString("n0") }, notified);
         }
     }
 }

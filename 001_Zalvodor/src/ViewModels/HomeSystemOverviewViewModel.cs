@@ -127,7 +127,7 @@ namespace Zalvodor.ViewModels
             if (IsActive)
             {
                 //Do not Auto refresh for custom choice
-                if (_daySelectionIndex == (int)DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS)
+                if (_daySelectionType == DashboardDayType.DASHBOARD_CUSTOM_RNG_DYS)
                     return;
                 Refresh();
             }
@@ -706,15 +706,16 @@ namespace Zalvodor.ViewModels
         #endregion
 
         private int _daySelectionIndex;
+        private DashboardDayType _daySelectionType = DashboardDayType.DASHBOARD_7_DAYS;
         private int _hourSelectionIndex;
         private DateTime _startDate;
         private DateTime _endDate;
 
         private static readonly List<string> _dayFilterValues = new List<string>
                                                              {
-                                                                 Resources.SystemOverviewView_Since_Installation//"Since Install" SinceInstall
+                                                                 Resources.SystemOverviewView_Last_7_Days//"Last 7 Days" Last7Days
+                                                                 ,Resources.SystemOverviewView_Since_Installation//"Since Install" SinceInstall
                                                                  ,Resources.SystemOverviewView_Last_24_Hours//"Last 24 Hours" Last24Hours
-                                                                 ,Resources.SystemOverviewView_Last_7_Days//"Last 7 Days" Last7Days
                                                                  ,Resources.SystemOverviewView_Last_30_Days//"Last 30 Days" Last30Days
                                                                  ,Resources.SystemOverviewView_Last_60_Days// "Last 60 Days" 
                                                                  ,Resources.SystemOverviewView_Last_3_Months// "Last 3 Months" 
@@ -732,9 +733,9 @@ namespace Zalvodor.ViewModels
                                                              };
 
         // First set of Date selection values:
+        // "Last 7 Days" Last7Days
         // "Since Install" SinceInstall
         // "Last 24 Hours" Last24Hours
-        // "Last 7 Days" Last7Days
         // "Last 30 Days" Last30Days
         // "Last 60 Days" 
         // "Last 3 Months" 
@@ -792,6 +793,7 @@ namespace Zalvodor.ViewModels
                     endTime = (ulong)endDate.ToFileTimeUtc();
                     break;
             }
+            _daySelectionType = day;
 
             switch (hourIndex)
             {
@@ -1299,7 +1301,7 @@ namespace Zalvodor.ViewModels
                 DateTime dtStart = DBInitTime.Date;
                 DateTime dtEnd = DateTime.Now.Date;
 
-                switch (_daySelectionIndex)
+                switch ((int)_daySelectionType)
                 {
                     case (int)DashboardDayType.DASHBOARD_24_HOURS:
                         dtStart = DateTime.Now.AddDays(-1).Date;

@@ -27,8 +27,13 @@ namespace Zalvodor.Tests
         private const uint ID_SCHEDULE_DATA = 0x2231;
         private const uint ID_IM_ENABLED_STATE = 0x2112;
         private const uint ID_PROXY_DATA = 0x2251;
+        private const uint ID_DISK_HEALTH_DATA = 0x2211;
         private const uint ID_DISK_HEALTH_CONFIG = 0x2212;
         private const uint CMD_SAVE_DISK_HEALTH_CONFIG = 0x2203;
+        private const uint ID_REGISTRY_DATA = 0x22A1;
+        private const uint ID_REBOOT_REQUIRED = 0x2F11;
+
+        private static CompositionContainer _sharedContainer;
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "SettingsScreenTests-" + Guid.NewGuid().ToString("N"));
         private readonly string _mrpcLog;
@@ -96,10 +101,13 @@ namespace Zalvodor.Tests
         /// <summary>
         /// The settings manager and the screens listen to the managers' static events and to the product data, and would
         /// go on reacting to later tests' engine answers: after each test they are taken off those events. The shared
-        /// product data and its activation data keep theirs.
+        /// product data and its activation data keep theirs. A container StartedSettingsManager made gives way to the shared one.
         /// </summary>
         internal static void DetachUi()
         {
+            if (_sharedContainer != null)
+                ContainerField().SetValue(null, _sharedContainer);
+            _sharedContainer = null;
             Type[] types;
             try
             {
@@ -143,6 +151,42 @@ namespace Zalvodor.Tests
         private static void Engine(uint cmdId, XElement answer)
         {
             RpcCommMgr.CallBack("localhost", cmdId, answer.ToString(SaveOptions.DisableFormatting));
+        }
+
+        /// <summary>
+        /// The settings manager as the console starts it, in a container of the parts its start takes (with the shared
+        /// product data; DetachUi puts the shared container back), the UI parts made before it (the shared settings
+        /// manager among them) taken off the managers' events: its requests, then the engine's start-up answers,
+        /// one disk 1 volume and the given proxy answer among them. Disk health, asked for once the product data is
+        /// in, is not answered. The last answer loads the settings; Mono, lacking PresentationCore, then stops the
+        /// start at the file exclusion browser (FileSystemObject's image cache), which no test here uses.
+        /// </summary>
+        internal static SettingsManager StartedSettingsManager(string mrpcLog, XElement proxyAnswer)
+        {
+            DetachUi();
+            // As at the console's start, the disk health manager holds no disks: earlier tests' disks are cleared.
+            Engine(ID_DISK_HEALTH_DATA, new XElement("DiskHealth"));
+            var container = new CompositionContainer();
+            container.ComposeExportedValue(Container.Get<IProductData>());
+            _sharedContainer = (CompositionContainer)ContainerField().GetValue(null);
+            ContainerField().SetValue(null, container);
+            var settingsManager = new SettingsManager();
+            container.ComposeExportedValue<ISettingsManager>(settingsManager);
+            container.ComposeExportedValue<IVlocitySettings>(new VlocitySettingsViewModel());
+            container.ComposeExportedValue<IDiskHealthSettings>(new DiskHealthSettingsViewModel());
+            settingsManager.RequestData();
+            // The proxy and reboot managers are made by the requests, on worker tasks.
+            Assert.True(EngineGets(mrpcLog, "DKRpcSendServiceCommand\t" + 0x2241) && EngineGets(mrpcLog, "DKRpcSendServiceCommand\t" + 0x2F01));
+            ScreenHost.Product("<HasDiskHealthFeature>1</HasDiskHealthFeature>");
+            Engine((uint)RPCCommandIDs.ID_RECEIVE_DRIVE_LIST, new XElement("DriveList", new XElement("Volume", new XElement("VolGUID", @"\\?\Volume{0b1c2d3e-0000-0000-0000-000000000016}\"),
+                new XElement("DriveLetter", "C"), new XElement("FileSystem", "NTFS"), new XElement("dwPhysicalDiskNum", 1))));
+            Engine((uint)RPCCommandIDs.ID_RECEIVE_GEN_JOB_PROPERTY_DATA, new XElement("Config"));
+            Engine(ID_SCHEDULE_DATA, new XElement("Schedule"));
+            Engine(ID_PROXY_DATA, proxyAnswer);
+            Engine(ID_REGISTRY_DATA, new XElement("Registry", new XElement("Type", 1), new XElement("Key", "HasPerfData"), new XElement("DWord", 0)));
+            Assert.Throws<TypeLoadException>(() => Engine(ID_REBOOT_REQUIRED, new XElement("RebootData", new XElement("RebootRequired", 0))));
+            Assert.True(settingsManager.IsLoaded);
+            return settingsManager;
         }
 
         /// <summary>
@@ -249,6 +293,22 @@ namespace Zalvodor.Tests
             ProxyDataManager.GetInstance().SendData();
 
             Assert.Equal(new[] { "127.0.0.1", "3128", "proxyuser", "terc3s", "true", "true", "false" }, EngineCalls("DKRpcSaveProxyData").Last());
+        }
+
+        // Leaving the settings screen after a proxy answer with empty values (no proxy set) saves the settings.
+        [Fact]
+        public void LeavingSettings_AfterAnEmptyProxyAnswer_SendsTheSaveRequests()
+        {
+            // New proxy settings, as at the console's start: the shared manager's hold earlier tests' values.
+            typeof(ProxyDataManager).GetField("proxySettings").SetValue(ProxyDataManager.GetInstance(), new ProxySettings());
+            SettingsManager settingsManager = StartedSettingsManager(_mrpcLog, new XElement("ProxyData",
+                new XElement("bUseProxy", 0), new XElement("strAddress"), new XElement("strPort"), new XElement("strUserName"), new XElement("strPassword")));
+
+            Assert.True(settingsManager.ConfigurationSettings.CanClose());
+
+            Assert.Equal(new[] { "", "", "" }, EngineCalls("DKRpcSaveProxyData").Single().Take(3));
+            Assert.Single(EngineCalls("DkRpcSaveSchedule"));
+            Assert.Single(EngineCalls("DKRpcSaveGeneralConfig"));
         }
 
         // "Disable system monitoring" is the engine's monitoring level 1; monitoring on is level 2.

@@ -8,10 +8,10 @@ namespace DkUserCtrl
         public bool bUseProxy;
         public bool bByPassLocal;
         public bool bRequireAuthentication;
-        public string strAddress;
-        public string strPort;
-        public string strUserName;
+        public string strAddress = string.Empty;
+        public string strPort = string.Empty;
+        public string strUserName = string.Empty;
         /// <summary>Plain password as typed; only its encrypted form is sent to the engine.</summary>
-        public string strPassword;
+        public string strPassword = string.Empty;
     }
 }

@@ -311,6 +311,25 @@ namespace Zalvodor.Tests
             Assert.Single(EngineCalls("DKRpcSaveGeneralConfig"));
         }
 
+        // A disk's drive type changed on the settings screen is followed up: the screens hear of it at once, and leaving
+        // the screen asks the engine again for the drive list.
+        [Fact]
+        public void DriveTypeChange_RaisesVolumeChange_AndAsksForTheDrivesAgainOnLeaving()
+        {
+            SettingsManager settingsManager = StartedSettingsManager(_mrpcLog, new XElement("ProxyData", new XElement("bUseProxy", 0)));
+            // The start's drive list request is in before the log is cleared.
+            Assert.True(EngineGets(_mrpcLog, "DKRpcRequestDriveData"));
+            int volumeChanges = 0;
+            settingsManager.VolumeChange += () => volumeChanges++;
+
+            settingsManager.ConfigurationSettings.VolumeDiskList.Single().UserDesignatedDriveType = DkUserCtrl.DriveType.SSD;
+            File.Delete(_mrpcLog);
+            Assert.True(settingsManager.ConfigurationSettings.CanClose());
+
+            Assert.Equal(1, volumeChanges);
+            Assert.True(EngineGets(_mrpcLog, "DKRpcRequestDriveData"));
+        }
+
         // "Disable system monitoring" is the engine's monitoring level 1; monitoring on is level 2.
         [Theory]
         [InlineData(true, "1")]

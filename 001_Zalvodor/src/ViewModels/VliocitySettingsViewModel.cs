@@ -764,6 +764,7 @@ namespace Zalvodor.ViewModels
 
             NotifyOfPropertyChange(() => IsUserDesignationDifferentThanDetected);
             NotifyOfPropertyChange(() => UserDesignationDifferentToolTip);
+            _settingsManager.OnUserDesignatedDiskTypeChange(DiskId, DiskGuid, new List<string>(VolumeGuids));
         }
     }
     #endregion

@@ -171,7 +171,7 @@ namespace Zalvodor.UserControls
             InitializeSchedule();
             // The ruler is created here, before UpdateDisplay, because InitializeGrid sets its
             // Enabled and MinHeight.
-            _hoursLabel = new HoursLabelControl();
+            _hoursLabel = new HoursLabelControl { Is12HourClock = _schedule.Is12HourClock };
             HoursLabelControlContainer.Children.Clear();
             HoursLabelControlContainer.Children.Add(_hoursLabel);
             DatePicker.SelectedDatesChanged += DatePickerSelectedDatesChanged;

@@ -20,6 +20,7 @@ namespace Zalvodor.Tests
     [Collection("Engine")]
     public class DiskHealthScreenTests : IDisposable
     {
+        private const uint ID_DISK_HEALTH_DATA = 0x2211;
         private const uint ID_DISK_RAW_DATA = 0x2214;
         private const uint ID_ALERT_HISTORY = 0x2215;
         private const uint CMD_REQUEST_ALERT_HISTORY = 0x2205;
@@ -67,6 +68,15 @@ namespace Zalvodor.Tests
             var settingsManager = (SettingsManager)Container.Get<ISettingsManager>();
             return new DiskViewModel(new DiskHealthData { DiskGuid = guid, InterfaceType = interfaceType },
                 new MonitorDisk { DiskGuid = guid, MonitorDiskHealth = MonitorStatus.Enable }, settingsManager);
+        }
+
+        /// <summary>
+        /// The engine's disk health answer for one hard disk; the monitoring element only when a state is given.
+        /// </summary>
+        private static XElement DiskHealthAnswer(string guid, MonitorStatus? monitoring)
+        {
+            return new XElement("DiskHealth", new XElement("Disk", new XElement("DiskGuid", guid), new XElement("DiskId", 1), new XElement("DiskType", "HDD"),
+                monitoring == null ? null : new XElement("MonitorDiskHealth", monitoring)));
         }
 
         private static XElement Smart(string guid, uint id, string message)
@@ -126,6 +136,18 @@ namespace Zalvodor.Tests
             Assert.Equal(new[] { "Temperature high.", "Seek errors rising." }, report.AlertHistory.Select(alert => alert.Description).ToArray());
             report.SelectedAlertLevel = report.AlertLevels.Single(level => level.Level == AlertLevel.None);
             Assert.Equal(3, report.AlertHistory.Count);
+        }
+
+        // Disk health is asked for once the product data is in, so its first answer comes after the other start-up
+        // answers: it still reaches the disk list that Disk Health Summary, Settings and Report show.
+        [Fact]
+        public void DiskHealth_AnsweredAfterTheOtherStartUpAnswers_ReachesTheDiskList()
+        {
+            SettingsManager settingsManager = SettingsScreenTests.StartedSettingsManager(_mrpcLog, new XElement("ProxyData", new XElement("bUseProxy", 0)));
+
+            Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{LATE-1}", MonitorStatus.Enable));
+
+            Assert.Equal(new[] { "{LATE-1}" }, settingsManager.DiskHealthConfigurations.Select(disk => disk.Guid));
         }
     }
 }

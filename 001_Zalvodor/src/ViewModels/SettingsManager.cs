@@ -89,7 +89,7 @@ namespace Zalvodor.ViewModels
 
             ApiHelper.DiskHealthManager_RequestDiskHealthConfigData();
 
-            if (isFirstTimeLoaded)
+            if (isFirstTimeLoaded && !_isLoadedOnce)
             {
                 Execute.OnUIThread(LoadData);
             }

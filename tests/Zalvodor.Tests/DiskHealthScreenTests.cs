@@ -21,8 +21,10 @@ namespace Zalvodor.Tests
     public class DiskHealthScreenTests : IDisposable
     {
         private const uint ID_DISK_HEALTH_DATA = 0x2211;
+        private const uint ID_DISK_HEALTH_CONFIG = 0x2212;
         private const uint ID_DISK_RAW_DATA = 0x2214;
         private const uint ID_ALERT_HISTORY = 0x2215;
+        private const uint CMD_SAVE_DISK_HEALTH_CONFIG = 0x2203;
         private const uint CMD_REQUEST_ALERT_HISTORY = 0x2205;
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "DiskHealthScreenTests-" + Guid.NewGuid().ToString("N"));
@@ -148,6 +150,22 @@ namespace Zalvodor.Tests
             Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{LATE-1}", MonitorStatus.Enable));
 
             Assert.Equal(new[] { "{LATE-1}" }, settingsManager.DiskHealthConfigurations.Select(disk => disk.Guid));
+        }
+
+        // Monitoring turned on in the disk health settings before a later disk health answer is what their closing saves.
+        [Fact]
+        public void MonitoringChoice_MadeBeforeALaterAnswer_IsTheOneSaved()
+        {
+            SettingsManager settingsManager = SettingsScreenTests.StartedSettingsManager(_mrpcLog, new XElement("ProxyData", new XElement("bUseProxy", 0)));
+            Engine(ID_DISK_HEALTH_CONFIG, new XElement("DiskHealthConfig"));
+            Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{MON-1}", MonitorStatus.Disable));
+
+            settingsManager.DiskHealthConfigurations.Single().IsMonitoringDiskHealth = true;
+            Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{MON-1}", null));
+            Assert.True(((DiskHealthSettingsViewModel)Container.Get<IDiskHealthSettings>()).CanClose());
+
+            Assert.True(EngineGets(line => line.StartsWith("DKRpcSendVolumeCommand\t" + CMD_SAVE_DISK_HEALTH_CONFIG + "\t")
+                && line.Contains("<MonitorDisk><DiskGuid>{MON-1}</DiskGuid><MonitorDiskHealth>Enable</MonitorDiskHealth></MonitorDisk>")));
         }
     }
 }

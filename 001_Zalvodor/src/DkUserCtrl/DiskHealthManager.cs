@@ -177,7 +177,9 @@ namespace DkUserCtrl
                 var disk = DataFields.Fill(new DiskHealthData(), element);
                 disk.volumeGuidList = element.Elements("Volume").Select(v => v.Value.Trim()).ToList();
                 disks[disk.DiskGuid] = disk;
-                monitorDisks[disk.DiskGuid] = DataFields.Fill(new MonitorDisk(), element);
+                MonitorDisk monitorDisk;
+                diskMonitorDiskList.TryGetValue(disk.DiskGuid, out monitorDisk);
+                monitorDisks[disk.DiskGuid] = DataFields.Fill(monitorDisk ?? new MonitorDisk(), element);
             }
             lock (DiskHealthDataLock)
             {

@@ -20,8 +20,11 @@ namespace Zalvodor.Tests
     [Collection("Engine")]
     public class DiskHealthScreenTests : IDisposable
     {
+        private const uint ID_DISK_HEALTH_DATA = 0x2211;
+        private const uint ID_DISK_HEALTH_CONFIG = 0x2212;
         private const uint ID_DISK_RAW_DATA = 0x2214;
         private const uint ID_ALERT_HISTORY = 0x2215;
+        private const uint CMD_SAVE_DISK_HEALTH_CONFIG = 0x2203;
         private const uint CMD_REQUEST_ALERT_HISTORY = 0x2205;
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "DiskHealthScreenTests-" + Guid.NewGuid().ToString("N"));
@@ -67,6 +70,15 @@ namespace Zalvodor.Tests
             var settingsManager = (SettingsManager)Container.Get<ISettingsManager>();
             return new DiskViewModel(new DiskHealthData { DiskGuid = guid, InterfaceType = interfaceType },
                 new MonitorDisk { DiskGuid = guid, MonitorDiskHealth = MonitorStatus.Enable }, settingsManager);
+        }
+
+        /// <summary>
+        /// The engine's disk health answer for one hard disk; the monitoring element only when a state is given.
+        /// </summary>
+        private static XElement DiskHealthAnswer(string guid, MonitorStatus? monitoring)
+        {
+            return new XElement("DiskHealth", new XElement("Disk", new XElement("DiskGuid", guid), new XElement("DiskId", 1), new XElement("DiskType", "HDD"),
+                monitoring == null ? null : new XElement("MonitorDiskHealth", monitoring)));
         }
 
         private static XElement Smart(string guid, uint id, string message)
@@ -126,6 +138,34 @@ namespace Zalvodor.Tests
             Assert.Equal(new[] { "Temperature high.", "Seek errors rising." }, report.AlertHistory.Select(alert => alert.Description).ToArray());
             report.SelectedAlertLevel = report.AlertLevels.Single(level => level.Level == AlertLevel.None);
             Assert.Equal(3, report.AlertHistory.Count);
+        }
+
+        // Disk health is asked for once the product data is in, so its first answer comes after the other start-up
+        // answers: it still reaches the disk list that Disk Health Summary, Settings and Report show.
+        [Fact]
+        public void DiskHealth_AnsweredAfterTheOtherStartUpAnswers_ReachesTheDiskList()
+        {
+            SettingsManager settingsManager = SettingsScreenTests.StartedSettingsManager(_mrpcLog, new XElement("ProxyData", new XElement("bUseProxy", 0)));
+
+            Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{LATE-1}", MonitorStatus.Enable));
+
+            Assert.Equal(new[] { "{LATE-1}" }, settingsManager.DiskHealthConfigurations.Select(disk => disk.Guid));
+        }
+
+        // Monitoring turned on in the disk health settings before a later disk health answer is what their closing saves.
+        [Fact]
+        public void MonitoringChoice_MadeBeforeALaterAnswer_IsTheOneSaved()
+        {
+            SettingsManager settingsManager = SettingsScreenTests.StartedSettingsManager(_mrpcLog, new XElement("ProxyData", new XElement("bUseProxy", 0)));
+            Engine(ID_DISK_HEALTH_CONFIG, new XElement("DiskHealthConfig"));
+            Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{MON-1}", MonitorStatus.Disable));
+
+            settingsManager.DiskHealthConfigurations.Single().IsMonitoringDiskHealth = true;
+            Engine(ID_DISK_HEALTH_DATA, DiskHealthAnswer("{MON-1}", null));
+            Assert.True(((DiskHealthSettingsViewModel)Container.Get<IDiskHealthSettings>()).CanClose());
+
+            Assert.True(EngineGets(line => line.StartsWith("DKRpcSendVolumeCommand\t" + CMD_SAVE_DISK_HEALTH_CONFIG + "\t")
+                && line.Contains("<MonitorDisk><DiskGuid>{MON-1}</DiskGuid><MonitorDiskHealth>Enable</MonitorDiskHealth></MonitorDisk>")));
         }
     }
 }

@@ -527,7 +527,7 @@ namespace Zalvodor.Charts
             // widest data label.
             TextBlock text = new TextBlock();
             text.Style = this.TextStyle;
-            text.Text = this.MaxX.ToString(this.DisplayFormatX);
+            text.Text = String.Format(this.DisplayFormatX ?? "{0:n0}", this.MaxX);
             text.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
             return text.DesiredSize;
@@ -539,7 +539,7 @@ namespace Zalvodor.Charts
         {
             TextBlock text = new TextBlock();
             text.Style = this.TextStyle;
-            text.Text = this.MaxY.ToString(this.DisplayFormatY);
+            text.Text = String.Format(this.DisplayFormatY ?? "{0:n0}", this.MaxY);
             text.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
             return text.DesiredSize;
@@ -1004,11 +1004,11 @@ namespace Zalvodor.Charts
                 double sum = 0;
                 for (int j = 0; j < seriesData.Count; j++)
                 {
-                    // The inner loop stops at the first series that is too short for this index,
-                    // so later series are skipped for this index even if they are longer.
+                    // A series that is too short for this index is passed over; later, longer
+                    // series still count for it.
                     if (i >= seriesData[j].Count)
                     {
-                        break;
+                        continue;
                     }
                     double y = seriesData[j][i].Value;
                     sum += y;
@@ -1067,14 +1067,19 @@ namespace Zalvodor.Charts
             if (minVal < Double.MaxValue && maxVal > Double.MinValue)
             {
                 // Use the length of the scale values to set the scaling
-                double factor = Math.Pow(10, Math.Floor(Math.Log10(minVal)));
+                double factor = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(minVal))));
                 // Magnitude of the smallest and of the largest values, with the largest first
                 // raised by 20%. When they differ, the scale starts at 0. Otherwise it starts at
                 // the minimum's power of ten. For example, values 37..840 give 10 and 1000, so the
-                // minimum scale is 0.
-                double minMaxFactor = Math.Pow(10, Math.Floor(Math.Log10(maxVal * 1.2)));
+                // minimum scale is 0. A negative minimum starts the scale at the next multiple of
+                // its magnitude below it, -37 giving -40; a negative maximum counts as 0.
+                double minMaxFactor = Math.Pow(10, Math.Floor(Math.Log10(Math.Max(maxVal, 0) * 1.2)));
 
-                if (factor < minMaxFactor)
+                if (minVal < 0)
+                {
+                    minScale = -factor * ((long)(-minVal / factor) + 1);
+                }
+                else if (factor < minMaxFactor)
                 {
                     minScale = 0;
                 }
@@ -1106,18 +1111,18 @@ namespace Zalvodor.Charts
             {
                 // min and max too close for normal adjustments so we insert it here
                 maxScale = (double)((int)maxScale + 1); 
-                minScale = 0;
+                minScale = Math.Min(minScale, 0);
                 tickVal = numScaleTicks >= 5 ? 1 : maxScale / 2;
                 return;
             }
             
-            // A maximum above 5 and up to 10 is widened to exactly 0..10 before the step is
-            // computed.
+            // A maximum above 5 and up to 10 is widened to exactly 0..10, or from a negative
+            // minimum to 10, before the step is computed.
             if (maxScale <= 10)
             {
                 // min and max too close for normal adjustments so we insert it here
                 maxScale = 10;
-                minScale = 0;
+                minScale = Math.Min(minScale, 0);
             }
 
             tickVal = 1;

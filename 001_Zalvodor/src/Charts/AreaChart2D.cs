@@ -18,9 +18,9 @@ namespace Zalvodor.Charts
             { 
                 return;
             }
-            // Working arrays are sized from the first series, and ySum carries the stacked total
+            // Working arrays are sized from the longest series, and ySum carries the stacked total
             // for each index across series.
-            int numPoints = this.SeriesData[0].Count;
+            int numPoints = this.SeriesData.Max(d => d.Count);
             double[] ySum = new double[numPoints];
             Point[] xy = new Point[2*numPoints];
             Point[] p1 = new Point[numPoints];
@@ -54,7 +54,7 @@ namespace Zalvodor.Charts
                     if (config != null)
                     {
                         config.Shape.Points.Clear();
-                        for (int j = 0; j < xy.GetLength(0); j++)
+                        for (int j = 0; j < 2*numPoints; j++)
                         {
                             config.Shape.Points.Add(xy[j]);
                         }

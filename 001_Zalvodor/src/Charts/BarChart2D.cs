@@ -75,10 +75,10 @@ namespace Zalvodor.Charts
             switch (BarType)
             {
                 case BarChartType.Vertical:
-                    width = MinorTickX * 0.75; //width of each bar
-                    offsetX = MinorTickX / 2.0 - width / 2.0;
+                    width = MinorTickX * 0.75 / numSeries; //width of each bar, the series side by side
                     for (int s = 0; s < numSeries; s++)
                     {
+                        offsetX = MinorTickX / 2.0 - width * numSeries / 2.0 + width * s;
                         var series = SeriesConfig[s] as BarChartSeries2D;
                         for (int i = 0; i < SeriesData[s].Count; i++)
                         {
@@ -89,10 +89,10 @@ namespace Zalvodor.Charts
                     break;
 
                 case BarChartType.Horizontal:
-                    height = MinorTickY * 0.75; //height of each bar
-                    offsetY = MinorTickY / 2.0 - height / 2.0;
+                    height = MinorTickY * 0.75 / numSeries; //height of each bar, the series side by side
                     for (int s = 0; s < numSeries; s++)
                     {
+                        offsetY = MinorTickY / 2.0 - height * numSeries / 2.0 + height * s;
                         var series = SeriesConfig[s] as BarChartSeries2D;
                         for (int i = 0; i < SeriesData[s].Count; i++)
                         {

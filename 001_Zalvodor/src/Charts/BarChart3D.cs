@@ -226,6 +226,7 @@ namespace Zalvodor.Charts
 
             // Draw the bars
             int totalSeries = this.SeriesConfig.Count;
+            int newSeriesXOffset = 0;
             for (int seriesIndex = 0; seriesIndex < totalSeries; seriesIndex++)
             {
                 var barOptions = this.SeriesConfig[seriesIndex] as BarChartSeries3D;
@@ -233,7 +234,13 @@ namespace Zalvodor.Charts
                 for (int yValueIndex = 0; yValueIndex < SeriesData[seriesIndex].Count; yValueIndex++)
                 {
                     var seriesPoint = SeriesData[seriesIndex][yValueIndex];
-                    this.DrawVerticalBar(new Point(yValueIndex, seriesPoint.Value), barOptions, barWidth);
+                    this.DrawVerticalBar(new Point(newSeriesXOffset + yValueIndex, seriesPoint.Value), barOptions, barWidth);
+                }
+
+                // Move right for next series
+                if (!this.SeriesStacked)
+                {
+                    newSeriesXOffset += this.SeriesData[seriesIndex].Count;
                 }
             }
         }

@@ -59,7 +59,7 @@ namespace Zalvodor.Charts
             DependencyProperty.Register("ChartBorder", typeof (Brush), typeof (BarChart3DControl),
                                         new UIPropertyMetadata(Brushes.LightGray));
         public static readonly DependencyProperty ChartBackgroundProperty =
-            DependencyProperty.Register("PrintBackground", typeof (Brush), typeof (BarChart3DControl),
+            DependencyProperty.Register("ChartBackground", typeof (Brush), typeof (BarChart3DControl),
                                         new UIPropertyMetadata(Brushes.White));
         public static readonly DependencyProperty TextBackgroundProperty =
             DependencyProperty.Register("TextBackground", typeof (Brush), typeof (BarChart3DControl),
@@ -466,19 +466,25 @@ namespace Zalvodor.Charts
 
                 _isDrawingChart = true;
             }
-            int len = data.Count <= ChartSeriesConfig.Count ? data.Count : ChartSeriesConfig.Count;
-
-            for (int s = 0; s < len; s++)
+            try
             {
-                ChartSeriesData[s].Clear();
-                for (int i = 0; i < data[s].Count; i++)
-                {
-                    ChartSeriesData[s].Add(data[s][i]);
-                }
-            }
+                int len = data.Count <= ChartSeriesConfig.Count ? data.Count : ChartSeriesConfig.Count;
 
-            DrawChart();
-            _isDrawingChart = false;
+                for (int s = 0; s < len; s++)
+                {
+                    ChartSeriesData[s].Clear();
+                    for (int i = 0; i < data[s].Count; i++)
+                    {
+                        ChartSeriesData[s].Add(data[s][i]);
+                    }
+                }
+
+                DrawChart();
+            }
+            finally
+            {
+                _isDrawingChart = false;
+            }
         }
 
         public void DrawChart()
@@ -531,9 +537,9 @@ namespace Zalvodor.Charts
             #endregion
 
             #region 3D stuff
-            chart.Angle3D = 10;
+            chart.Angle3D = this.Angle3D;
             chart.FloorDepth = this.FloorDepth;
-            chart.FloorHeight = Math.Abs(Math.Sin(chart.Angle3D)) * chart.FloorDepth;
+            chart.FloorHeight = Math.Abs(Math.Sin(chart.Angle3D * Math.PI / 180)) * chart.FloorDepth;
             chart.BarDepthRatio = this.BarDepthRatio;
 
             chart.FloorBrush = this.FloorBrush;

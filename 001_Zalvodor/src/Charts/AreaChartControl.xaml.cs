@@ -382,22 +382,27 @@ namespace Zalvodor.Charts
                 _isDrawingChart = true;
             }
 
-            int count = (data.Count <= ChartSeriesConfig.Count)
-                            ? data.Count
-                            : ChartSeriesConfig.Count;
-
-            for (int i = 0; i < count; i++)
+            try
             {
-                ChartSeriesData[i].Clear();
-                for (int d = 0; d < data[i].Count; d++)
+                int count = (data.Count <= ChartSeriesConfig.Count)
+                                ? data.Count
+                                : ChartSeriesConfig.Count;
+
+                for (int i = 0; i < count; i++)
                 {
-                    ChartSeriesData[i].Add(data[i][d]);
+                    ChartSeriesData[i].Clear();
+                    for (int d = 0; d < data[i].Count; d++)
+                    {
+                        ChartSeriesData[i].Add(data[i][d]);
+                    }
                 }
+
+                DrawChart();
             }
-
-            DrawChart();
-
-            _isDrawingChart = false;
+            finally
+            {
+                _isDrawingChart = false;
+            }
         }
 
         public void DrawChart()

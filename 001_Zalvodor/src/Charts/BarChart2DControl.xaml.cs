@@ -54,7 +54,7 @@ namespace Zalvodor.Charts
                         new UIPropertyMetadata(Brushes.LightGray));
 
     public static readonly DependencyProperty ChartBackgroundProperty =
-                      DependencyProperty.Register("PrintBackground", typeof(Brush), typeof(BarChart2DControl),
+                      DependencyProperty.Register("ChartBackground", typeof(Brush), typeof(BarChart2DControl),
                         new UIPropertyMetadata(Brushes.White));
 
     public static readonly DependencyProperty TextBackgroundProperty =
@@ -556,18 +556,24 @@ namespace Zalvodor.Charts
         _isDrawingChart = true;
       }
 
-      int count = data.Count <= ChartSeriesConfig.Count ? data.Count : ChartSeriesConfig.Count;
-      for (int i = 0; i < count; i++)
+      try
       {
-        ChartSeriesData[i].Clear();
-        for (int j = 0; j < data[i].Count; j++)
+        int count = data.Count <= ChartSeriesConfig.Count ? data.Count : ChartSeriesConfig.Count;
+        for (int i = 0; i < count; i++)
         {
-          ChartSeriesData[i].Add(data[i][j]);
+          ChartSeriesData[i].Clear();
+          for (int j = 0; j < data[i].Count; j++)
+          {
+            ChartSeriesData[i].Add(data[i][j]);
+          }
         }
-      }
 
-      DrawChart();
-      _isDrawingChart = false;
+        DrawChart();
+      }
+      finally
+      {
+        _isDrawingChart = false;
+      }
     }
 
     public void DrawChart()

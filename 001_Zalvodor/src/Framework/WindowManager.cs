@@ -18,9 +18,9 @@ namespace Zalvodor.Framework
     {
         public void CloseWindow(object viewModel)
         {
-            // Locating without the dialog flag returns the cached view for the model's type, or a
-            // new instance if none is cached.
-            var view = ViewLocator.Locate(viewModel) as Window;
+            // The screen's window is the one CreateWindow bound to the model, whether its view is
+            // that window or a control the window wraps.
+            var view = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == viewModel);
             view.Close();
         }
 

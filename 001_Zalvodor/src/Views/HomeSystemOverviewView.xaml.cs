@@ -62,9 +62,13 @@ namespace Zalvodor.Views
         void OnLoaded()
         {
             _viewModel = (HomeSystemOverviewViewModel)this.DataContext;
+            DayFrameComboBox.SelectionChanged -= DayFrameComboBoxSelectionChanged;
             DayFrameComboBox.SelectionChanged += new SelectionChangedEventHandler(DayFrameComboBoxSelectionChanged);
+            _viewModel.HourlyDataUpdate -= _viewModel_HourlyDataUpdate;
             _viewModel.HourlyDataUpdate += new Action(_viewModel_HourlyDataUpdate);
+            _expandAllControl.Expanded -= _expandAllControl_Expanded;
             _expandAllControl.Expanded += new RoutedEventHandler(_expandAllControl_Expanded);
+            _expandAllControl.Collapsed -= _expandAllControl_Collapsed;
             _expandAllControl.Collapsed += new RoutedEventHandler(_expandAllControl_Collapsed);
 
             ProductManager productManager = DkUserCtrl.ProductManager.GetInstance();
@@ -78,7 +82,9 @@ namespace Zalvodor.Views
             _dbStartDate.Visibility = System.Windows.Visibility.Visible;
             SetupDefaultDays();
 
+            _StartDatePicker.KeyUp -= _CustomDatePicker_KeyUp;
             _StartDatePicker.KeyUp += new KeyEventHandler(_CustomDatePicker_KeyUp);
+            _EndDatePicker.KeyUp -= _CustomDatePicker_KeyUp;
             _EndDatePicker.KeyUp += new KeyEventHandler(_CustomDatePicker_KeyUp);
 
             if (this._usedMemTitle.Foreground is SolidColorBrush)
@@ -181,6 +187,8 @@ namespace Zalvodor.Views
         {
              _StartDatePicker.DisplayDateStart = _viewModel.DBInitTime.Date;
             _EndDatePicker.DisplayDateStart = _viewModel.DBInitTime.Date;
+            _StartDatePicker.DisplayDateEnd = DateTime.Today;
+            _EndDatePicker.DisplayDateEnd = DateTime.Today;
         }
      
 
@@ -360,7 +368,7 @@ namespace Zalvodor.Views
                 _daySelectionPanel.Visibility = System.Windows.Visibility.Hidden;           
                 _dbStartDate.Visibility = System.Windows.Visibility.Visible;
             }
-             _viewModel.DayHourSelectionChanged(daysBack, hoursBack, _StartDatePicker.SelectedDate.Value, _EndDatePicker.SelectedDate.Value);
+             _viewModel.DayHourSelectionChanged(daysBack, hoursBack, _StartDatePicker.SelectedDate ?? _viewModel.DBInitTime.Date, _EndDatePicker.SelectedDate ?? DateTime.Today);
 
         }
         void ApplyButton_Click(object sender, RoutedEventArgs e)
@@ -489,7 +497,7 @@ namespace Zalvodor.Views
 
         private void _IMStateError_Click(object sender, RoutedEventArgs e)
         {
-            MessageDialog.ShowDialog(MessageDialog.DefaultTitle, _viewModel.GetIMHealthStatus().Message, null, MessageDialogImage.Warning, MessageDialogButtons.Ok);
+            MessageDialog.ShowDialog(MessageDialog.DefaultTitle, _viewModel.GetIMHealthStatus().Message, null, MessageDialogImage.Error, MessageDialogButtons.Ok);
         }
 
 

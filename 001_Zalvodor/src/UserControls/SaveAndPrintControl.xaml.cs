@@ -100,12 +100,13 @@ namespace Zalvodor.UserControls
 			catch (IOException ex)
 			{
 				// File errors, such as a locked or read-only target, are shown to the user; any
-				// other failure is only logged.
+				// other failure is logged and then shown as well.
 				ErrorHandler.ShowError(string.Format(Properties.Resources.Common_UnableToSaveReport, ex.Message), null);
 			}
 			catch (Exception ex)
 			{
 				LogHelper.Log(ex, string.Format("Failed to save the report \"{0}\" to file \"{1}\"", _viewModel.ReportName, fileName));
+				ErrorHandler.ShowError(string.Format(Properties.Resources.Common_UnableToSaveReport, ex.Message), null);
 			}
 			finally
 			{

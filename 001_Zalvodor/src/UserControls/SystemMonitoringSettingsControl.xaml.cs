@@ -20,14 +20,14 @@ namespace Zalvodor.UserControls
 		{
 			InitializeComponent();
 			Loaded += OnLoaded;
+			// The URL is read from the view model at click time, not at load. Marking the event
+			// handled keeps the hyperlink from trying to navigate by itself.
+			hyperLinkControl.RequestNavigate += (o, args) => { Navigate(_viewModel.TelemetryPrivacyUrl); args.Handled = true; };
 		}
 
 		private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
 		{
 			_viewModel = (VlocitySettingsViewModel) DataContext;
-			// The URL is read from the view model at click time, not at load. Marking the event
-			// handled keeps the hyperlink from trying to navigate by itself.
-			hyperLinkControl.RequestNavigate += (o, args) => { Navigate(_viewModel.TelemetryPrivacyUrl); args.Handled = true; };
 		}
 
 		private void Navigate(string uri)

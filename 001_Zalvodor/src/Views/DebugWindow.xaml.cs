@@ -103,7 +103,10 @@ namespace Zalvodor.Views
       volData.DiskSize = 453530543850345;
       volData.uDriveType = 0;
       volData.bIsVSSEnabledVol = true;
-      volumes.Add(volData);
+      lock (VolumeListManager.GetInstance().VolumeListLock)
+      {
+        volumes.Add(volData);
+      }
       _settingsManager.HandleUpdatedDriveData();
     }
 

@@ -81,6 +81,7 @@ namespace Zalvodor.Framework
             {
                 _timer.Interval = new TimeSpan(0, 0, 0, 0, 100);
                 _timer.IsEnabled = true;
+                _timer.Tick -= TimerOnTick;
                 _timer.Tick += TimerOnTick;
             }
 

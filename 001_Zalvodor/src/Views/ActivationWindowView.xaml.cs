@@ -19,8 +19,8 @@ namespace Zalvodor.Views
         private void OnClosed(object sender, System.EventArgs eventArgs)
         {
             ActiveItem.Content = null;
-            ActiveItem = null;
             RemoveLogicalChild(ActiveItem);
+            ActiveItem = null;
         }
     }
 }

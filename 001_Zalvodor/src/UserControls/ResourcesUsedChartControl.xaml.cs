@@ -3,7 +3,7 @@
  * queue that holds one pending list, and a 500 ms dispatcher timer draws it while the activity
  * monitor view model reports itself active. Printing skips the queue and draws at once. The series
  * and their brushes are set up once in the constructor, and the timer starts when the control
- * loads, taking its view model from DataContext.
+ * loads, taking its view model from DataContext, and stops when it unloads.
  */
 using System.Collections.Generic;
 using System.Windows;
@@ -68,6 +68,7 @@ namespace Zalvodor.UserControls
             InitializeComponent();
             InitSeries();
             Loaded += OnLoaded;
+            Unloaded += (sender, args) => { _timer.Stop(); _timer.Tick -= TimerOnTick; };
         }
 
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)

@@ -49,8 +49,11 @@ namespace Zalvodor.UserControls
         private void InitializeSchedule()
         {
             _schedule = (Schedule)DataContext;
+            _schedule.DatesChanged -= ScheduleDatesChanged;
             _schedule.DatesChanged += ScheduleDatesChanged;
+            _schedule.StatusChanged -= ScheduleStatusChanged;
             _schedule.StatusChanged += ScheduleStatusChanged;
+            _schedule.ClockChanged -= ScheduleClockChanged;
             _schedule.ClockChanged += ScheduleClockChanged;
         }
 
@@ -174,12 +177,17 @@ namespace Zalvodor.UserControls
             _hoursLabel = new HoursLabelControl { Is12HourClock = _schedule.Is12HourClock };
             HoursLabelControlContainer.Children.Clear();
             HoursLabelControlContainer.Children.Add(_hoursLabel);
+            DatePicker.SelectedDatesChanged -= DatePickerSelectedDatesChanged;
             DatePicker.SelectedDatesChanged += DatePickerSelectedDatesChanged;
             // Checked and Click share a handler, so clicking an item sets its clock mode even when
             // that click unchecks it.
+            Is12HourClock.Checked -= Is12HourClockChecked;
             Is12HourClock.Checked += Is12HourClockChecked;
+            Is12HourClock.Click -= Is12HourClockChecked;
             Is12HourClock.Click += Is12HourClockChecked;
+            Is24HourClock.Checked -= Is24HourClockChecked;
             Is24HourClock.Checked += Is24HourClockChecked;
+            Is24HourClock.Click -= Is24HourClockChecked;
             Is24HourClock.Click += Is24HourClockChecked;
             UpdateDisplay();
         }

@@ -24,11 +24,16 @@ namespace Zalvodor.Views
     private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
     {
       _viewModel = (DiskHealthDetailsViewModel)DataContext;
+      _viewModel.ScsiUpdate -= ViewModelOnScsiUpdate;
       _viewModel.ScsiUpdate += ViewModelOnScsiUpdate;
+      _viewModel.AtaUpdate -= ViewModelOnAtaUpdate;
       _viewModel.AtaUpdate += ViewModelOnAtaUpdate;
+      AtaSmartDetailsList.SelectionChanged -= AtaSmartDetailsListOnSelectionChanged;
       AtaSmartDetailsList.SelectionChanged += AtaSmartDetailsListOnSelectionChanged;
+      SCSIDetailsList.SelectionChanged -= ScsiSmartDetailsListOnSelectionChanged;
       SCSIDetailsList.SelectionChanged += ScsiSmartDetailsListOnSelectionChanged;
       Activate();
+      _viewModel.Activated -= Activate;
       _viewModel.Activated += Activate;
     }
 

@@ -209,14 +209,14 @@ namespace Zalvodor
 			if ((commMgr.ConnectionState != ServiceConnectionState.CONNECTION_SUCCESS)
 				&& (commMgr.ConnectionState != ServiceConnectionState.IncompatibleVersion))
 			{
-				CloseSplashIfShowing(new TimeSpan(100).Milliseconds);
+				CloseSplashIfShowing(100);
 
                 MessageDialog.ShowDialog(MessageDialog.DefaultTitle, string.Format(global::Zalvodor.Properties.Resources.Common_UnableToStart_CannotConnectToService, ProductInfoHelper.Product)
 					                        , null, MessageDialogImage.Information, MessageDialogButtons.Ok);
 
 				LogHelper.Log(LogLevel.Error, $"Unable to connect to service. Service State: {commMgr.ConnectionState}");
 
-				CustomShutdown(ExitCode.AppAlreadyRunning);
+				CustomShutdown(ExitCode.StartServiceCommunication);
 
 				return false;
 			}
@@ -329,6 +329,8 @@ namespace Zalvodor
 		{
 			if (DateTime.Now - _startTime > TimeSpan.FromSeconds(WAIT_FOR_PRODUCT_DATA_IN_SECONDS))
 			{
+				_requiredDataTimer.Stop();
+
 				ShowErrorWithShutdown(ExitCode.CheckForRequiredData, 
                     string.Format(global::Zalvodor.Properties.Resources.Error_FailedToConnectToService,ProductInfoHelper.Product, GetComputerName()));
 				return;
@@ -842,7 +844,7 @@ namespace Zalvodor
 
 			try
 			{
-				var serviceController = new System.ServiceProcess.ServiceController();
+				using var serviceController = new System.ServiceProcess.ServiceController();
 				serviceController.ServiceName = _serviceName;
 
 				if (serviceController.Status == ServiceControllerStatus.Running)

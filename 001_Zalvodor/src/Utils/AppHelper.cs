@@ -33,7 +33,7 @@ namespace Zalvodor.Utils
                 string domainName = IPGlobalProperties.GetIPGlobalProperties().DomainName;
                 string localHost = Dns.GetHostName();
 
-                if (!localHost.Contains(domainName))
+                if (!localHost.EndsWith("." + domainName) && (domainName.Length > 0))
                 {
                     lsFQDN = localHost + '.' + domainName;
                 } 

@@ -40,11 +40,13 @@ namespace Zalvodor.Utils
             {
                 // Initial and maximum count are both 1, and WaitOne takes that count at once, so
                 // the semaphore stays at zero while this instance runs. A semaphore has no owning
-                // thread, so Release may come from any thread.
+                // thread, so Release may come from any thread. When another instance created it
+                // first, its count is taken and this instance goes on as the second one.
                 _semaphore = new Semaphore(1, 1, "Global\\DiskDefragmenter.Semaphore.MultiInstance");
-                _semaphore.WaitOne();
-
-                return false;
+                if (_semaphore.WaitOne(0))
+                {
+                    return false;
+                }
             }
             catch (UnauthorizedAccessException)
             {

@@ -27,6 +27,9 @@ namespace Zalvodor.Utils
         [DllImport("kernel32.dll")]
         static extern IntPtr GetCurrentProcess();
 
+        [DllImport("kernel32.dll")]
+        static extern bool CloseHandle(IntPtr hObject);
+
         [DllImport("advapi32")]
         static extern bool OpenProcessToken(IntPtr ProcessHandle,
             int DesiredAccess, ref IntPtr TokenHandle);
@@ -84,24 +87,26 @@ namespace Zalvodor.Utils
                 {
                     LogHelper.Log("IsAdmin: Failed to GetTokenInformation");
                 }
-                // Reads the entry count from the buffer's first 32 bits and starts the walk 4
-                // bytes in.
+                // Reads the entry count from the buffer's first 32 bits and starts the walk at the
+                // first entry, which is aligned to the pointer size.
                 int sidAndAttribsCount = Marshal.ReadInt32(buf);
-                UInt32 sidAndAttribsOffset = (UInt32)(buf.ToInt32() + 4);
+                IntPtr sidAndAttribsOffset = buf + IntPtr.Size;
 
                 for (int jj = 0; jj < sidAndAttribsCount; ++jj)
                 {
-                    _SID_AND_ATTRIBUTES si = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(new IntPtr(sidAndAttribsOffset), typeof(_SID_AND_ATTRIBUTES));
+                    _SID_AND_ATTRIBUTES si = (_SID_AND_ATTRIBUTES)Marshal.PtrToStructure(sidAndAttribsOffset, typeof(_SID_AND_ATTRIBUTES));
                     // Tests each entry's SID against a fixed well-known SID type; the buffer is
-                    // freed on both the match path and the no-match path.
+                    // freed and the token closed on both the match path and the no-match path.
                     if (IsWellKnownSid(si.Sid, 26))
                     {
                         Marshal.FreeHGlobal(buf);
+                        CloseHandle(hProc);
                         return true;
                     }
-                    sidAndAttribsOffset += (UInt32)Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
+                    sidAndAttribsOffset += Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
                 }
                 Marshal.FreeHGlobal(buf);
+                CloseHandle(hProc);
             }
             catch (Exception ex)
             {

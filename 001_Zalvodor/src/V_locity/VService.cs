@@ -18,7 +18,7 @@ namespace V_locity
             {
                 Console.WriteLine(string.Format("Attempting to start service : {0}", SERVICE_NAME));
 
-                ServiceController service = new ServiceController(SERVICE_NAME);
+                using ServiceController service = new ServiceController(SERVICE_NAME);
 
                 if (ServiceControllerStatus.Running != service.Status)
                 {
@@ -42,7 +42,7 @@ namespace V_locity
             {
                 Console.WriteLine(string.Format("Attempting to stop service : {0}", SERVICE_NAME));
 
-                ServiceController service = new ServiceController(SERVICE_NAME);
+                using ServiceController service = new ServiceController(SERVICE_NAME);
 
                 service.Stop();
                 service.WaitForStatus(ServiceControllerStatus.Stopped);

@@ -138,6 +138,11 @@ namespace Zalvodor.Tests
             Assert.Equal(new[] { "Temperature high.", "Seek errors rising." }, report.AlertHistory.Select(alert => alert.Description).ToArray());
             report.SelectedAlertLevel = report.AlertLevels.Single(level => level.Level == AlertLevel.None);
             Assert.Equal(3, report.AlertHistory.Count);
+
+            // The level chosen before a disk is the one its request asks for.
+            report.SelectedAlertLevel = report.AlertLevels.Single(level => level.Level == AlertLevel.Critical);
+            report.SelectedDisk = Disk("{ATA-8}", "ATA");
+            Assert.True(EngineGets(line => line.Contains("<DiskGuid>{ATA-8}</DiskGuid><Level>Critical</Level>")));
         }
 
         // Disk health is asked for once the product data is in, so its first answer comes after the other start-up

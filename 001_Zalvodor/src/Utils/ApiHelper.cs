@@ -333,7 +333,7 @@ namespace Zalvodor.Utils
         {
             Action action = () =>
                 {
-                    DkUserCtrl.DiskHealthManager.GetInstance().RequesAlertHistoryData(numDays, guid, AlertLevel.None);
+                    DkUserCtrl.DiskHealthManager.GetInstance().RequesAlertHistoryData(numDays, guid, information);
                 };
             PerformRequest(action, "DiskHealthManager_RequesAlertHistoryData");
         }

@@ -81,6 +81,25 @@ namespace Zalvodor.Tests
             Assert.Equal(ScreenHost.Text("VolumeViewModel_SpaceReclamationCompleted", "D"), _screen.ProcessMessage);
             Assert.Equal(ScreenHost.Text("VolumeViewModel_ClustersMarkedFoReclamation"), _screen.RecordsProcessedLabel);
         }
+
+        // With no volumes listed the screen still opens and refreshes, the engine's answers for a volume not (or no
+        // longer) listed are passed over, and a volume listed again is selected on the next refresh.
+        [Fact]
+        public void The_screen_opens_and_refreshes_while_no_volume_is_listed()
+        {
+            var volumes = ((SettingsManager)ScreenHost.Get<ISettingsManager>()).VolumeHealthDetails;
+            volumes.Clear();
+
+            Assert.Null(new ManualOperationsViewModel().SelectedVolume);
+            _screen.Refresh();
+            ScreenHost.Answer(ID_ENGINE_START, "<EngineStart><VolGUID>" + C + "</VolGUID></EngineStart>");
+            ScreenHost.Answer(ID_PAUSED, "<Paused><VolGUID>" + C + "</VolGUID></Paused>");
+
+            volumes.Add(_d);
+            ScreenHost.Answer(ID_ENGINE_START, "<EngineStart><VolGUID>" + C + "</VolGUID></EngineStart>");
+            _screen.Refresh();
+            Assert.Same(_d, _screen.SelectedVolume);
+        }
     
         // A disk lists the volume list's volumes whose GUIDs the engine gives in its "\\?\Volume{...}\" form, and its
         // health monitoring is told apart for solid-state disks, disks that cannot be monitored, and the user's choice.

@@ -36,7 +36,7 @@ namespace Zalvodor.ViewModels
             _settingsManager = (SettingsManager)Container.Get<ISettingsManager>();
 
             if (_settings.SelectedVolumeRowIndex >= VolumeHealthDetails.Count) _settings.SelectedVolumeRowIndex = 0;
-            _selectedVolume = VolumeHealthDetails[_settings.SelectedVolumeRowIndex];
+            _selectedVolume = VolumeHealthDetails.ElementAtOrDefault(_settings.SelectedVolumeRowIndex);
 
             foreach(var volume in VolumeHealthDetails)
             {
@@ -52,7 +52,7 @@ namespace Zalvodor.ViewModels
 
         private void SubscribeToVolumeEvents(VolumeViewModel volume)
         {
-            volume.IsSelected = (_selectedVolume.GUID == volume.GUID);
+            volume.IsSelected = (_selectedVolume?.GUID == volume.GUID);
 
             volume.ProgressUpdate += () => Execute.OnUIThread(VolumeHealthDetailOnProgressUpdate);
             volume.Finished += () => Execute.OnUIThread(VolumeHealthDetailOnFinished);
@@ -80,7 +80,7 @@ namespace Zalvodor.ViewModels
             if(_selectedVolume != null && VolumeHealthDetails.All(v => v.GUID != _selectedVolume.GUID))
             {
                 int rowIndex = _settings.SelectedVolumeRowIndex > VolumeHealthDetails.Count - 1 ? VolumeHealthDetails.Count - 1 : _settings.SelectedVolumeRowIndex;
-                SelectedVolume = VolumeHealthDetails[rowIndex];
+                SelectedVolume = VolumeHealthDetails.ElementAtOrDefault(rowIndex);
                 return; //Path of this subsequent is ok to call refresh as well
             }
 

@@ -600,7 +600,7 @@ namespace Zalvodor.ViewModels
             if (Count == 0)
                 return;
 
-            Get(volumeGuid).OnStart();
+            Get(volumeGuid)?.OnStart();
         }
 
         private void VolumeUpdatedPausedCallback(string volumeGuid)
@@ -608,7 +608,7 @@ namespace Zalvodor.ViewModels
 			if(Count == 0)
 				return;
 
-            Get(volumeGuid).OnPaused();
+            Get(volumeGuid)?.OnPaused();
         }
 
         private VolumeViewModel Get(string guid)
@@ -620,7 +620,7 @@ namespace Zalvodor.ViewModels
                     return volume;
                 }
             }
-            throw new Exception("Did not find volume with GUID: " + guid);
+            return null;
         }
 
 		private void VolumeDataRefreshCallback()

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using DkUserCtrl;
 using Xunit;
@@ -120,7 +122,13 @@ namespace Zalvodor.Tests
                 Assert.Equal(DISK_TYPE.HDD, manager.GetDiskUserDesignatedType(1));
 
                 spans.Add(new ExclusionSpan { IsWeekly = false, SelectedDate = new DateTime(2026, 12, 24), StartTime = DateTime.Today.AddHours(22), EndTime = DateTime.Today.AddHours(23).AddMinutes(59).AddSeconds(59) });
-                manager.ReplaceTriggers(Guid, DkJobType.DKTYPE_IDLE, new XElement("Triggers", spans.Select(s => s.AddXmlTrigger())));
+                // written under a culture whose time separator is not a colon
+                var culture = Thread.CurrentThread.CurrentCulture;
+                var dotted = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+                dotted.DateTimeFormat.TimeSeparator = ".";
+                Thread.CurrentThread.CurrentCulture = dotted;
+                try { manager.ReplaceTriggers(Guid, DkJobType.DKTYPE_IDLE, new XElement("Triggers", spans.Select(s => s.AddXmlTrigger()))); }
+                finally { Thread.CurrentThread.CurrentCulture = culture; }
                 manager.SetDiskUserDesignatedType(1, (int)DISK_TYPE.SSD);
                 manager.SetIntelliWritEnabled(true);
                 Assert.Equal(0u, manager.SaveSchedule());
@@ -154,7 +162,7 @@ namespace Zalvodor.Tests
             Answer(8753, "<Schedule><Job><VolumeGuid>" + Guid + "</VolumeGuid><JobType>0</JobType><Triggers><Trigger><Type>OneTime</Type>"
                 + "<StartTime>10:00:00</StartTime><EndTime>10:29:59</EndTime><Date>2026,12,24</Date></Trigger></Triggers></Job></Schedule>");
             Answer(8753, "<Schedule><Status>5</Status></Schedule>");
-            Assert.Equal(new[] { "Daily on Thu from 10:00:00 to 10:29:59" }, manager.GetExclusionSpans(Guid, DkJobType.DKTYPE_IDLE).Select(s => s.ToString()));
+            Assert.Equal(new[] { "Once on Thu from 10:00:00 to 10:29:59" }, manager.GetExclusionSpans(Guid, DkJobType.DKTYPE_IDLE).Select(s => s.ToString()));
 
             Answer(8753, "<Schedule><Job><VolumeGuid>" + Guid + "</VolumeGuid><JobType>0</JobType><Triggers><Trigger><Type>OneTime</Type>"
                 + "<StartTime>10:00:00</StartTime><Date>2026,12,24</Date></Trigger></Triggers></Job></Schedule>");

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -365,6 +366,13 @@ namespace Zalvodor.Tests
             schedule.EndSelection(1, 5);
 
             XElement saved = SavedSchedule();
+
+            // a drag that is cancelled leaves the schedule as it was
+            schedule.StartSelection(3, 4);
+            schedule.UpdateSelection(3, 6);
+            schedule.CancelSelection();
+            Assert.DoesNotContain((byte)1, schedule.GetDaySchedule(3).TimeSlots);
+
             XElement job = saved.Elements("Job").Single();
             Assert.Equal(volumeGuid, job.Element("VolumeGuid").Value);
             Assert.Equal(((int)DkJobType.DKTYPE_IDLE).ToString(), job.Element("JobType").Value);
@@ -379,6 +387,21 @@ namespace Zalvodor.Tests
 
             Assert.Equal(Enumerable.Range(0, 48).Select(slot => (byte)(slot >= 2 && slot <= 5 ? 1 : 0)), readBack.GetDaySchedule(1).TimeSlots);
             Assert.All(new[] { 0, 2, 3, 4, 5, 6 }, day => Assert.DoesNotContain((byte)1, readBack.GetDaySchedule(day).TimeSlots));
+        }
+
+        // Custom dates that are all past fall back to the weekly schedule, with its seven days.
+        [Fact]
+        public void CustomDatesAllPast_FallBackToTheWeeklySchedule()
+        {
+            var settings = (ApplicationSettingsBase)typeof(Schedule).Assembly.GetType("Zalvodor.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["ExclusionScheduleIsWeekly"] = false;
+            settings["ExclusionScheduleSelectedDates"] = DateTime.Today.AddDays(-3).ToString("yyyyMMdd");
+
+            var schedule = new Schedule();
+
+            Assert.True(schedule.IsWeekly);
+            Assert.Equal(7, schedule.NumberOfDays);
+            Assert.Equal(schedule.GetDayLabels().Count, schedule.NumberOfDays);
         }
 
         // The disk health settings show the engine's alert configuration and send back what the user changed

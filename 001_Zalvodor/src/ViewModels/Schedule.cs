@@ -37,8 +37,8 @@ namespace Zalvodor.ViewModels
 				if (_selectedDayList.Count == 0)
 				{
 					_settings.ExclusionScheduleIsWeekly = true;
-					//date id set to today as a failsafe in case the user settings are somehow blank
-					_selectedDayList.Add(DateTime.Today);
+					//the weekly days are set as a failsafe in case the user settings are somehow blank
+					SetWeeklyDates();
 				}
 			}
 
@@ -367,7 +367,13 @@ namespace Zalvodor.ViewModels
 
 		public List<DaySchedule> StartSelection(int dayIndex, int timeSlotIndex)
 		{
-			CopyCurrentToOriginalStatus();          		//backup the current datasource
+			_daySchedules.Clear();          				//backup the current datasource
+			_daySchedules.AddRange(_currentDaySchedules.Select(day =>
+			{
+				var backup = new DaySchedule(day.Date);
+				day.TimeSlots.CopyTo(backup.TimeSlots, 0);
+				return backup;
+			}));
 
 			_startDaySelectedIndex = dayIndex;
 			_startTimeSelectedIndex = timeSlotIndex;
@@ -412,6 +418,7 @@ namespace Zalvodor.ViewModels
 			var daySchedule = UpdateSelection(dayIndex, timeSlotIndex);
 			_startDaySelectedIndex = null;
 			_startTimeSelectedIndex = null;
+			CopyCurrentToOriginalStatus();
 			SaveStateToAPI();
 			NotifyStatusChanged();
 			return daySchedule;

@@ -52,9 +52,9 @@ namespace Zalvodor.ViewModels
         {
             //max index is 47 for maxTime hour=23 min=30
             DateTime time2 = time;
-            if (time.Minute == 59)
+            if (time.Minute == 59 && time.Hour < 23)
                 time2 = time.AddSeconds(1);
-            return time2.Hour*(UNITS/24) + (time2.Minute == (24 * 60 / UNITS) ? 1 : 0);
+            return time2.Hour*(UNITS/24) + (time2.Minute >= (24 * 60 / UNITS) ? 1 : 0);
         }
 
         public Range GetIndexRange(DateTime start, DateTime end)
@@ -206,8 +206,8 @@ namespace Zalvodor.ViewModels
                 return new XElement("Trigger",
                                 new XElement("Name", Name),
                                 new XElement("Type", "Weekly"),
-                                new XElement("StartTime", StartTime.ToString(HOUR_FORMAT)),
-                                new XElement("EndTime", EndTime.ToString(HOUR_FORMAT)),
+                                new XElement("StartTime", StartTime.ToString(HOUR_FORMAT, CultureInfo.InvariantCulture)),
+                                new XElement("EndTime", EndTime.ToString(HOUR_FORMAT, CultureInfo.InvariantCulture)),
                                 new XElement("StartDay", WeekDay.ToString()),
                                 new XElement("EndDay", WeekDay.ToString())
                                 );
@@ -217,9 +217,9 @@ namespace Zalvodor.ViewModels
                 return new XElement("Trigger",
                                 new XElement("Name", Name),
                                 new XElement("Type", "OneTime"),
-                                new XElement("StartTime", StartTime.ToString(HOUR_FORMAT)),
-                                new XElement("EndTime", EndTime.ToString(HOUR_FORMAT)),
-                                new XElement("Date", SelectedDate.ToString("yyyy,MM,dd"))
+                                new XElement("StartTime", StartTime.ToString(HOUR_FORMAT, CultureInfo.InvariantCulture)),
+                                new XElement("EndTime", EndTime.ToString(HOUR_FORMAT, CultureInfo.InvariantCulture)),
+                                new XElement("Date", SelectedDate.ToString("yyyy,MM,dd", CultureInfo.InvariantCulture))
                                 );
             }
         }
@@ -232,7 +232,7 @@ namespace Zalvodor.ViewModels
             if (IsWeekly)
                 return string.Format("Weekly, on {0} from {1} to {2}", WeekDay, StartTime.ToString(HOUR_FORMAT), EndTime.ToString(HOUR_FORMAT));
             else
-                return string.Format("Daily on {0} from {1} to {2}", CustomWeekDay, StartTime.ToString(HOUR_FORMAT), EndTime.ToString(HOUR_FORMAT));
+                return string.Format("Once on {0} from {1} to {2}", CustomWeekDay, StartTime.ToString(HOUR_FORMAT), EndTime.ToString(HOUR_FORMAT));
         }
 
         public WeekDayEnum CustomWeekDay { get { return (WeekDayEnum)SelectedDate.DayOfWeek; } }

@@ -73,6 +73,13 @@ namespace Zalvodor.Tests
 
             Assert.Equal(new[] { "DKRpcRequestDashboardData|" + string.Format(request, start.ToFileTimeUtc(), end.ToFileTimeUtc()) + "|0|0|0" },
                          _host.EngineCalls("DKRpcRequestDashboardData"));
+
+            // a refresh of the open screen (expanding or collapsing all its sections) asks for the same period again
+            _host.ClearEngineCalls();
+            home.IsActive = true;
+            home.Refresh();
+            Assert.Equal(new[] { "DKRpcRequestDashboardData|" + string.Format(request, start.ToFileTimeUtc(), end.ToFileTimeUtc()) + "|0|0|0" },
+                         _host.EngineCalls("DKRpcRequestDashboardData"));
         }
 
         [Fact]

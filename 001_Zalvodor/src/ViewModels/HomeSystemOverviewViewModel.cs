@@ -228,7 +228,7 @@ namespace Zalvodor.ViewModels
             if (!IsActive)
                 return;
 
-            DayHourSelectionChanged(_daySelectionIndex, _hourSelectionIndex, DateTime.Today, DateTime.Today);
+            DayHourSelectionChanged(_daySelectionIndex, _hourSelectionIndex, _startDate, _endDate);
             base.Refresh();
             Execute.OnUIThread(Updated);
         }
@@ -1225,7 +1225,7 @@ namespace Zalvodor.ViewModels
                 var _24HourReadIOElimBits = PrintHelper.GenerateBitmapForReport2(control2, GetDataSeris(Dashboard24HrDataType._24HR_READ_IO_ELIM_COUNT), this);
 
                 DashBoard24HourChartControl control3 = new DashBoard24HourChartControl();
-                control2.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_READ_IO_ELIM_COUNT);
+                control3.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_READ_IO_PCT);
                 var _24HourReadIOPctBits = PrintHelper.GenerateBitmapForReport2(control3, GetDataSeris(Dashboard24HrDataType._24HR_READ_IO_PCT), this);
 
                 DashBoard24HourChartControl control4 = new DashBoard24HourChartControl();
@@ -1237,11 +1237,11 @@ namespace Zalvodor.ViewModels
                 var _24HourWriteIOPctBits = PrintHelper.GenerateBitmapForReport2(control5, GetDataSeris(Dashboard24HrDataType._24HR_WRITE_IO_PCT), this);
 
                 DashBoard24HourChartControl control6 = new DashBoard24HourChartControl();
-                control6.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_READ_IO_ELIM_COUNT);
+                control6.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_IOSAVED_SEC);
                 var _24HourIOSavedBits = PrintHelper.GenerateBitmapForReport2(control6, GetDataSeris(Dashboard24HrDataType._24HR_IOSAVED_SEC), this);
 
                 DashBoard24HourChartControl control7 = new DashBoard24HourChartControl();
-                control2.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_IOSAVED_SEC);
+                control7.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_FRAG_PREVENTED);
                 var _24HourFragmentPreventedBits = PrintHelper.GenerateBitmapForReport2(control7, GetDataSeris(Dashboard24HrDataType._24HR_FRAG_PREVENTED), this);
 
                 DashBoard24HourChartControl control8 = new DashBoard24HourChartControl();

@@ -721,7 +721,7 @@ namespace Zalvodor.ViewModels
         {
            get 
            {
-               return _KbPerIoBeforeAndAfter == null ? string.Empty : _KbPerIoBeforeAndAfter.Improved;
+               return _IosPerGigBeforeAndAfter == null ? string.Empty : _IosPerGigBeforeAndAfter.Improved;
            }
         }
 

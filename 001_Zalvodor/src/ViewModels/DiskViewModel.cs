@@ -144,7 +144,7 @@ namespace Zalvodor.ViewModels
                 {
                     if (IsSSD)
                         return Resources.DiskHealthSummary_DiskHealthNotSupported_SSD;
-                    if (Status == DkUserCtrl.HealthStatus.Unknown)
+                    if (_diskHealthData.HealthStatus == DkUserCtrl.HealthStatus.Unknown)
                         return Resources.DiskHealthSummary_DiskHealthNotSupported_SelectedDisk;
                     return Resources.DiskHealthSummary_MonitoringUnAvailable_StatusDescription;
                 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Media.Imaging;
 using Zalvodor.Contracts;
 using Zalvodor.Interop;
@@ -208,7 +209,7 @@ namespace Zalvodor.ViewModels
 
             foreach (var drive in _drives)
             {
-                if (drive.FileSystemObject.FullPath.StartsWith(path))
+                if (path.StartsWith(drive.FileSystemObject.FullPath))
                 {
                     found = drive;
                     this.Find(drive, path, ref found);
@@ -220,9 +221,9 @@ namespace Zalvodor.ViewModels
 
         public void Find(FileBrowserNodeViewModel parent, string path, ref FileBrowserNodeViewModel foundNode)
         {
-            foreach (FileBrowserNodeViewModel item in parent.Children)
+            foreach (FileBrowserNodeViewModel item in parent.Children.OfType<FileBrowserNodeViewModel>())
             {
-                if (item.FileSystemObject.FullPath.StartsWith(path))
+                if (path.StartsWith(item.FileSystemObject.FullPath))
                 {
                     foundNode = item;
                     this.Find(item, path, ref foundNode);

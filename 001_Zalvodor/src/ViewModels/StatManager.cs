@@ -156,7 +156,7 @@ namespace Zalvodor.ViewModels
 
         public List<DataSeries> ResourceUsageStatsData
         {
-            get { return _resourcesUsedDataSeries; }
+            get { lock (_resourcesUsedUpdateLock) { return new List<DataSeries>(_resourcesUsedDataSeries); } }
         }
 
         public uint SystemReadWriteAccessTimeImprovement

@@ -121,16 +121,19 @@ namespace Zalvodor.Core
 
         public static void Close()
         {
-            try
+            lock (LogSyncObject)
             {
-                if (_logWriter != null)
+                try
                 {
-                    _logWriter.Close();
-                    _logWriter = null;
+                    if (_logWriter != null)
+                    {
+                        _logWriter.Close();
+                        _logWriter = null;
+                    }
                 }
-            }
-            catch
-            {
+                catch
+                {
+                }
             }
         }
     }

@@ -178,10 +178,11 @@ namespace Zalvodor.Core
         /// <returns></returns>
         private static bool RaiseUIEvent(uint cmdId, string data)
         {
-            if (UIUpdateEvent != null)
+            UIUpdateEventHandler handler = UIUpdateEvent;
+            if (handler != null)
             {
                 LogHelper.Log($"RaiseUIEvent: cmdId={cmdId}");
-                UIUpdateEvent(null, new DkUIEventArgs(cmdId, data));
+                handler(null, new DkUIEventArgs(cmdId, data));
             }
             return true;
         }

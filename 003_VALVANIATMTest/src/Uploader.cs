@@ -121,6 +121,8 @@ namespace VALVANIA.TM.Test
 
                string retServiceName = (string)regSettings.GetValue("DK_NetServiceName");
 
+               regSettings.Close();
+
                if (retServiceName  == null)
                {
                    ret = "8256";
@@ -175,7 +177,7 @@ namespace VALVANIA.TM.Test
 
             if (proxyUseProxyToConnect)
             {
-   				string proxyUri = "http://" + proxyAddress ;
+   				string proxyUri = "http://" + proxyAddress + ":" + proxyPort;
 				   
 				tl.Proxy.Name = "TMProxy";
 				tl.Proxy.ProxyAddress = new Uri(proxyUri);
@@ -221,7 +223,7 @@ namespace VALVANIA.TM.Test
   
            doc.LoadXml( configurationXML );
 
-           XmlNode root = doc.FirstChild;
+           XmlNode root = doc.DocumentElement;
 
 
            //Determine if there's any data to be gathered/sent from the server configuration

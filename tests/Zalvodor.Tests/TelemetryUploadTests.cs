@@ -43,7 +43,7 @@ namespace Zalvodor.Tests
         [Fact]
         public void DoUpload_SendsCompressedFileInCheckedBlocksAndHandsConfigurationToDKNet()
         {
-            const string configuration = "<Configuration><CPUData Interval=\"60\" /></Configuration>";
+            const string configuration = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Configuration><CPUData Interval=\"60\" /></Configuration>";
             byte[] input = new byte[10000];  // three blocks of the server's 4096 bytes
             new Random(4).NextBytes(input);
             File.WriteAllBytes(Path.Combine(_dir, "telemetry.xml"), input);

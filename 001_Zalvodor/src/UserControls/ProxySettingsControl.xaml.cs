@@ -32,9 +32,11 @@ namespace Zalvodor.UserControls
 				return;
 
 			_viewModel = (VlocitySettingsViewModel)DataContext;
+			_viewModel.Activated -= ViewModelOnActivated;
 			_viewModel.Activated += ViewModelOnActivated;
 			// The handler is attached before the box is filled, so the fill on the next line
 			// writes the same value straight back to the view model.
+			ProxyPasswordBox.PasswordChanged -= ProxyPasswordBoxPasswordChanged;
 			ProxyPasswordBox.PasswordChanged += ProxyPasswordBoxPasswordChanged;
 			ProxyPasswordBox.Password = _viewModel.ProxyPassword;
 		}

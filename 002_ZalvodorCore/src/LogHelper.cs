@@ -55,7 +55,7 @@ namespace Zalvodor.Core
 
         private static void LogToFile(LogLevel msgLevel, string msg)
         {
-            if ((int)msgLevel > (int)LogLevel || _logWriter == null) return;
+            if (msgLevel > LogLevel || _logWriter == null) return;
 
             lock (LogSyncObject)
             {

@@ -131,26 +131,26 @@ namespace Zalvodor.Core
             add
             {
                 UIUpdateEventHandler previousHandler;
-                UIUpdateEventHandler value2 = UIUpdateEvent;
+                UIUpdateEventHandler currentHandler = UIUpdateEvent;
                 do
                 {
-                    previousHandler = value2;
-                    UIUpdateEventHandler value3 = (UIUpdateEventHandler)Delegate.Combine((Delegate)previousHandler, (Delegate)value);
-                    value2 = System.Threading.Interlocked.CompareExchange(ref UIUpdateEvent, value3, previousHandler);
+                    previousHandler = currentHandler;
+                    UIUpdateEventHandler combinedHandler = (UIUpdateEventHandler)Delegate.Combine(previousHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange(ref UIUpdateEvent, combinedHandler, previousHandler);
                 }
-                while (value2 != previousHandler);
+                while (currentHandler != previousHandler);
             }
             remove
             {
                 UIUpdateEventHandler previousHandler;
-                UIUpdateEventHandler value2 = UIUpdateEvent;
+                UIUpdateEventHandler currentHandler = UIUpdateEvent;
                 do
                 {
-                    previousHandler = value2;
-                    UIUpdateEventHandler value3 = (UIUpdateEventHandler)Delegate.Remove((Delegate)previousHandler, (Delegate)value);
-                    value2 = System.Threading.Interlocked.CompareExchange(ref UIUpdateEvent, value3, previousHandler);
+                    previousHandler = currentHandler;
+                    UIUpdateEventHandler remainingHandler = (UIUpdateEventHandler)Delegate.Remove(previousHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange(ref UIUpdateEvent, remainingHandler, previousHandler);
                 }
-                while (value2 != previousHandler);
+                while (currentHandler != previousHandler);
             }
         }
 
@@ -234,8 +234,7 @@ namespace Zalvodor.Core
         /// <param name="bIsRemote"></param>
         public uint Init(bool bIsRemote)
         {
-            int iRet = NativeMethods.DKRpcInit(_computerName, bIsRemote);
-            return (uint)iRet;
+            return (uint)NativeMethods.DKRpcInit(_computerName, bIsRemote);
         }
 
         /// <summary>
@@ -244,9 +243,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint RequestDriveData()
         {
-            uint retVal = NativeMethods.DKRpcRequestDriveData();
-
-            return retVal;
+            return NativeMethods.DKRpcRequestDriveData();
         }
         /// <summary>
         /// Starts the analysis of the given volume
@@ -254,14 +251,12 @@ namespace Zalvodor.Core
         /// <param name="strVolGUID"></param>
         public uint StartAnalysis(string strVolGUID)
         {
-            uint retStatus = NativeMethods.DKRpcStartAnalysis(strVolGUID); ;
-            return retStatus;
+            return NativeMethods.DKRpcStartAnalysis(strVolGUID);
         }
 
         public uint SendServiceCommand(uint MessageID)
         {
-            uint retVal = NativeMethods.DKRpcSendServiceCommand(MessageID);
-            return retVal;
+            return NativeMethods.DKRpcSendServiceCommand(MessageID);
         }
 
         /// <summary>
@@ -270,8 +265,7 @@ namespace Zalvodor.Core
         /// <param name="VolumeGUID"></param>
         public uint RequestVolFragData(string strVolGUID)
         {
-            uint retVal = NativeMethods.DKRpcRequestFragsEliminated(strVolGUID);
-            return retVal;
+            return NativeMethods.DKRpcRequestFragsEliminated(strVolGUID);
         }
 
         /// <summary>
@@ -280,8 +274,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint RequestRWSystemSummary(uint rangeDays,uint startFromYesterday)
         {
-            uint retVal = NativeMethods.DKRpcRequestRWSystemSummary(rangeDays,startFromYesterday);
-            return retVal;
+            return NativeMethods.DKRpcRequestRWSystemSummary(rangeDays,startFromYesterday);
         }
 
         /// <summary>
@@ -290,8 +283,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint RequestRWVolumeSummary(string strVolList,uint rangeDays)
         {
-            uint retVal = NativeMethods.DKRpcRequestRWVolumeSummary(strVolList, rangeDays);
-            return retVal;
+            return NativeMethods.DKRpcRequestRWVolumeSummary(strVolList, rangeDays);
         }
 
         /// <summary>
@@ -300,8 +292,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint RequestRecentlyFraggedFileList(string strVolLst)
         {
-            uint retVal = NativeMethods.DKRpcRequestRecentlyFraggedFileList(strVolLst);
-            return retVal;
+            return NativeMethods.DKRpcRequestRecentlyFraggedFileList(strVolLst);
         }
 
         /// <summary>
@@ -311,8 +302,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint DkRpcSaveSchedule(string szConfigXml)
         {
-            uint retVal = NativeMethods.DkRpcSaveSchedule(szConfigXml);
-            return retVal;
+            return NativeMethods.DkRpcSaveSchedule(szConfigXml);
         }
 
         /// <summary>
@@ -323,8 +313,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint DKRpcSendVolumeCommand(uint uCommand, string strVolGUID)
         {
-            uint retVal = NativeMethods.DKRpcSendVolumeCommand(uCommand, strVolGUID);
-            return retVal;
+            return NativeMethods.DKRpcSendVolumeCommand(uCommand, strVolGUID);
         }
 
         /// <summary>
@@ -335,8 +324,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint DKRpcSendMultiVolumeCommand(uint uCommand, string strVolGUID)
         {
-            uint retVal = NativeMethods.DKRpcSendMultiVolumeCommand(uCommand, strVolGUID);
-            return retVal;
+            return NativeMethods.DKRpcSendMultiVolumeCommand(uCommand, strVolGUID);
         }
 
         /// <summary>
@@ -348,7 +336,7 @@ namespace Zalvodor.Core
         /// <param name="pData"></param>
         public static void CallBack(string ComputerName, UInt32 uSize, byte[] pData)
         {
-            if (pData.Length != (long)uSize)
+            if (pData.Length != uSize)
             {
                 throw new Exception("Data size mismatch");
             }
@@ -383,14 +371,12 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint RequestRegistryData(UInt32 type, string regPath, string regKey)
         {
-            uint retVal = NativeMethods.DKRpcRequestRegistryData(type, regPath, regKey);
-            return retVal;
+            return NativeMethods.DKRpcRequestRegistryData(type, regPath, regKey);
         }
 
         public uint SaveRegistryData(UInt32 type, string regPath, string regKey, UInt32 dWord, string strvalue)
         {
-            uint retVal = NativeMethods.DKRpcSaveRegistryData(type, regPath, regKey, dWord, strvalue);
-            return retVal;
+            return NativeMethods.DKRpcSaveRegistryData(type, regPath, regKey, dWord, strvalue);
         }
 
         /// <summary>
@@ -400,9 +386,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint DKRpcSaveConfigurations(DKConfig currentConfig)
         {
-            uint result = 0;
-
-            result = NativeMethods.DKRpcSaveGeneralConfig(
+            uint result = NativeMethods.DKRpcSaveGeneralConfig(
                 currentConfig.AutoCheckWeekly,
                 currentConfig.EnablePromotion,
                 (uint)currentConfig.PromotionType,
@@ -445,8 +429,7 @@ namespace Zalvodor.Core
         /// <param name="strVolGUID"></param>
         public uint RequestJobLogData(string strVolGUID, uint NumberOfDays, uint StartYear, uint StartMonth, uint StartDays)
         {
-            uint retVal = NativeMethods.RequestJobLogData(strVolGUID, NumberOfDays, StartYear, StartMonth, StartDays);
-            return retVal;
+            return NativeMethods.RequestJobLogData(strVolGUID, NumberOfDays, StartYear, StartMonth, StartDays);
         }
 
         /// <summary>
@@ -455,15 +438,13 @@ namespace Zalvodor.Core
         /// <param name="strVolGUID"></param>
         public uint RequestGraphData(string strVolGUID, uint ViewBy, uint GraphRange)
         {
-            uint retVal = NativeMethods.RequestGraphData(strVolGUID, ViewBy, GraphRange);
-            return retVal;
+            return NativeMethods.RequestGraphData(strVolGUID, ViewBy, GraphRange);
         }
 
         //Proxy Settings
         public uint SaveProxyData(string strAddress, string strPort, string strUserName, string strPassword, bool bRequireAuthentication, bool bUseProxy, bool bByPassLocal)
         {
-            uint retVal = NativeMethods.SaveProxyData(strAddress, strPort, strUserName, strPassword, bRequireAuthentication, bUseProxy, bByPassLocal);
-            return retVal;
+            return NativeMethods.SaveProxyData(strAddress, strPort, strUserName, strPassword, bRequireAuthentication, bUseProxy, bByPassLocal);
         }
 
         /// <summary>
@@ -472,54 +453,46 @@ namespace Zalvodor.Core
         /// <param name="path"></param>
         public uint RequestDirContent(string path)
         {
-            uint retVal = NativeMethods.DKRpcRequestDirContent(path);
-            return retVal;
+            return NativeMethods.DKRpcRequestDirContent(path);
         }
 
         //Save excluded Volumes
         public uint SaveExcludedItems(string listItems)
         {
-            uint retVal = NativeMethods.DKRpcSaveExcludedItems(listItems);
-            return retVal;
+            return NativeMethods.DKRpcSaveExcludedItems(listItems);
         }
 
         // send the activation code, returns job status ID
         public uint SendActivationCode(string code)
         {
-            uint retVal = NativeMethods.DKRpcSendActivationCode(code);
-            return retVal;
+            return NativeMethods.DKRpcSendActivationCode(code);
         }
 
         // send the cd key
         public uint SendCdKey(string cdKey)
         {
-            uint retVal = NativeMethods.DKRpcSendCdKey(cdKey);
-            return retVal;
+            return NativeMethods.DKRpcSendCdKey(cdKey);
         }
 
         // send the respose of the do we activate question   
         public uint SendActivationUserResponse(bool DoActivateNow, int HoursTillNextReminder)
         {
-            uint retVal = NativeMethods.DKRpcSendActivationUserResponse(DoActivateNow, HoursTillNextReminder);
-            return retVal;
+            return NativeMethods.DKRpcSendActivationUserResponse(DoActivateNow, HoursTillNextReminder);
         }
 
         public uint RequestIFAASTFile(string VolumeList)
         {
-            uint retVal = NativeMethods.DKRpcRequestIFAASTFile(VolumeList);
-            return retVal;
+            return NativeMethods.DKRpcRequestIFAASTFile(VolumeList);
         }
 
         public uint SaveIFAASFile(string FileList)
         {
-            uint retVal = NativeMethods.DKRpcSaveIFAASFile(FileList);
-            return retVal;
+            return NativeMethods.DKRpcSaveIFAASFile(FileList);
         }
 
         public uint EncryptPwd(System.Text.StringBuilder EncryptedString, string plainText)
         {
-            uint retVal = NativeMethods.DKRpcEncryptPwd(EncryptedString, plainText);
-            return retVal;
+            return NativeMethods.DKRpcEncryptPwd(EncryptedString, plainText);
         }
 
         /// <summary>
@@ -528,16 +501,14 @@ namespace Zalvodor.Core
         /// <param name="rangeDays"></param>
         public uint RequestHandleFragAverageTime(uint rangeDays)
         {
-            uint retVal = NativeMethods.DKRpcRequestHandleFragAverageTime(rangeDays);
-            return retVal;
+            return NativeMethods.DKRpcRequestHandleFragAverageTime(rangeDays);
         }
         /// <summary>
         /// Introductionary step used to Set the Dispaly Dimensions
         /// </summary>
         public uint SetDispDimensions(string strVolGUID, uint AnalyzeClusterFactor, uint DefragClusterFactor)
         {
-            uint retVal = NativeMethods.DKRpcSetDispDimensions(strVolGUID, AnalyzeClusterFactor, DefragClusterFactor);
-            return retVal;
+            return NativeMethods.DKRpcSetDispDimensions(strVolGUID, AnalyzeClusterFactor, DefragClusterFactor);
         }
         /// <summary>
         /// Updates the flags for powercfg(HDD/SDD) on the given volumes based on the Display state of their control
@@ -547,8 +518,7 @@ namespace Zalvodor.Core
         /// <returns></returns>
         public uint DKRpcUpdateVolumeState(string VolumeList, bool SSDState)
         {
-            uint retVal = NativeMethods.DKRpcUpdateVolumeState(VolumeList, SSDState);
-            return retVal;
+            return NativeMethods.DKRpcUpdateVolumeState(VolumeList, SSDState);
         }
 
         /// <summary>
@@ -556,8 +526,7 @@ namespace Zalvodor.Core
         /// </summary>
         public uint RequestDashboardData(int dayType, ulong startGMTTime, ulong endGMTTime, int hourType, int startHour, int endHour, int peakType)
         {
-            uint retVal = NativeMethods.DKRpcRequestDashboardData(dayType, startGMTTime, endGMTTime, hourType, startHour, endHour, peakType);
-            return retVal;
+            return NativeMethods.DKRpcRequestDashboardData(dayType, startGMTTime, endGMTTime, hourType, startHour, endHour, peakType);
         }
 
         /// <summary>
@@ -567,8 +536,7 @@ namespace Zalvodor.Core
         /// <param name="licenseFileName"></param>
         public uint AddLicense(string licenseFileName)
         {
-            uint retVal = NativeMethods.DKRpcAddLicense(licenseFileName);
-            return retVal;
+            return NativeMethods.DKRpcAddLicense(licenseFileName);
         }
     }
 }

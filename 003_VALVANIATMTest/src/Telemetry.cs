@@ -79,7 +79,7 @@ namespace VALVANIA.TM.Test
 			Log.Out("Authentication succeeded.\n");
       _transferSize = _ws.GetServerConfig().TransferSize;
       if (_transferSize == 0)
-        _transferSize = (int)(8 * 1024);  // if no value, read and send 8K at a time
+        _transferSize = 8 * 1024;  // if no value, read and send 8K at a time
         }
 
         #endregion
@@ -93,7 +93,6 @@ namespace VALVANIA.TM.Test
 
         public void CompressFile(string srcFileName, string dstFileName)
         {
-            string fileName = Path.GetFileName(srcFileName);
             if (!File.Exists(srcFileName))
                 throw new ApplicationException("File does not exist");
 
@@ -184,7 +183,7 @@ namespace VALVANIA.TM.Test
                     xferNumber++;
                     for(int i = 0; i < retries; i++)
                     {
-                        if (_ws.SendData(tID, transferData, (long)xferNumber, dataHash))
+                        if (_ws.SendData(tID, transferData, xferNumber, dataHash))
                             break;
                         else
                             Thread.Sleep(1000);

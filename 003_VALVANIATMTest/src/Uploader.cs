@@ -74,9 +74,7 @@ namespace VALVANIA.TM.Test
            StringBuilder destination = new StringBuilder("/localnet/DKService/Telemetry");
            
 
-           Encoding unicode = Encoding.Unicode;
-
-           byte[] msg = unicode.GetBytes( configurationXML.ToString() );
+           byte[] msg = Encoding.Unicode.GetBytes( configurationXML );
 
            uint msgLen = (uint)msg.Length;
 

@@ -1,5 +1,5 @@
 /*
- * Stand-in for MRPC.dll, the engine's RPC client library that 002_ZalvodorCore's
+ * Stand-in for MRPC.dll, the engine's RPC client library that ZalvodorCore's
  * NativeMethods P/Invokes. The real library talks to the engine service, which cannot
  * be had here. This one exports the same entry points with the same signatures
  * (CharSet.Unicode strings arrive as UTF-16, bool as a 4-byte BOOL) and does no work:
@@ -10,7 +10,7 @@
  * DKRpcSendActivationCode, DKRpcAddLicense), which always refuse with MRPC_REFUSED.
  * The engine's answers reach the UI through RpcCommMgr.CallBack, which tests call.
  *
- * Built by 002_ZalvodorCore/ZalvodorCore.csproj: gcc -shared -fPIC -o MRPC.dll MRPC.c
+ * Built by ZalvodorCore/ZalvodorCore.csproj: gcc -shared -fPIC -o MRPC.dll MRPC.c
  */
 #include <fcntl.h>
 #include <stdarg.h>

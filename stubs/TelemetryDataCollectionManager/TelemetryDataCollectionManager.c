@@ -1,6 +1,6 @@
 /*
  * Stand-in for TelemetryDataCollectionManager.dll, the DK_Net messaging library that
- * 003_VALVANIATMTest's DK_NetAPI P/Invokes (the TL_Net* entry points). The real library
+ * VALVANIATMTest's DK_NetAPI P/Invokes (the TL_Net* entry points). The real library
  * carries requests to the local service, which cannot be had here. This one keeps the
  * library's states (started, node created, net joined): JoinNet fills the return buffers,
  * SendRequest before a successful JoinNet fails, and after it each request gets a rising id
@@ -8,7 +8,7 @@
  * a line "request ID<TAB>destination<TAB>action<TAB>content type<TAB>length", then the
  * UTF-16 content as UTF-8 text and a newline. CharSet.Unicode strings arrive as UTF-16.
  *
- * Built by 003_VALVANIATMTest/VALVANIATMTest.csproj:
+ * Built by VALVANIATMTest/VALVANIATMTest.csproj:
  *   gcc -shared -fPIC -o TelemetryDataCollectionManager.dll TelemetryDataCollectionManager.c
  */
 #include <stdint.h>

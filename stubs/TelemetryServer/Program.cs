@@ -1,4 +1,4 @@
-// Stand-in for the telemetry web service that TLUploader (003_VALVANIATMTest) calls: the SOAP 1.1
+// Stand-in for the telemetry web service that TLUploader (VALVANIATMTest) calls: the SOAP 1.1
 // operations of 003's TMWS/Reference.cs, served by HttpListener on 127.0.0.1. The real service
 // cannot be had here. It accepts only the shared key given on its command line, serves the
 // configuration XML from a file, checks each data block's SHA1 and the transfer's final hash

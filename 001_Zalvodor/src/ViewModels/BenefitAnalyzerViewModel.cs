@@ -386,8 +386,8 @@ namespace Zalvodor.ViewModels
               if(_manager.MinutesRemaining >= 0)
               {
                  // calculate the hours and minutes
-                 int hours = (Int32)(_manager.MinutesRemaining / 60);
-                 int minutes = (Int32)(_manager.MinutesRemaining % 60);
+                 int hours = _manager.MinutesRemaining / 60;
+                 int minutes = _manager.MinutesRemaining % 60;
                  
                  _minutesRemaining = new TimeSpan(hours, minutes, 0);
               }
@@ -409,10 +409,10 @@ namespace Zalvodor.ViewModels
               _fragmentationImprovement = _manager.FragmentationMitigation;
               
               // fragmentation deviation prevented (a more accurate way to measure fragmentation)
-              _fragsPreventedPercentage = (UInt64)_manager.FragsPreventedPercentage;
+              _fragsPreventedPercentage = _manager.FragsPreventedPercentage;
              
               // ios saved    
-              _iosSaved = (Int64)_manager.IosSaved;  
+              _iosSaved = _manager.IosSaved;  
               
               // avg io throughput
               _avgIoThroughput = _manager.AvgIoThroughput;
@@ -1098,7 +1098,7 @@ namespace Zalvodor.ViewModels
                 Int32 hours = (Int32)_minutesRemaining.TotalHours;
                 
                 // get minutes
-                Int32 minutes = (Int32)_minutesRemaining.Minutes;
+                Int32 minutes = _minutesRemaining.Minutes;
                 
                 // return message
 				return string.Format(Resources.BenefitAnalyzer_ProgressMessage, hours, minutes);

@@ -1274,11 +1274,8 @@ namespace Zalvodor.ViewModels
 	     {   
 	         get 
 	         { 
-	             // to return
-	             List<ReportDataSource> reportDataSources = new List<ReportDataSource>();
-                 
                  // return the sources
-                 return reportDataSources;
+                 return new List<ReportDataSource>();
              }
          }
 		

@@ -92,10 +92,7 @@ namespace Zalvodor.ViewModels
         {
             get
             {
-                List<String> volumeStdGuid = _diskHealthData.volumeGuidList;
-                List<String> volumeGuidList = volumeStdGuid.Select(CommonFunctions.StandardizeGuidFormat).ToList();
-                
-                return volumeGuidList;
+                return _diskHealthData.volumeGuidList.Select(CommonFunctions.StandardizeGuidFormat).ToList();
             }
         }
 

@@ -27,17 +27,13 @@ namespace Zalvodor.ViewModels
 
         public ulong ToUint64() 
         {
-            ulong uint64Val = 0;
-
-            uint64Val = dkdfm |
+            return dkdfm |
                 (dktlfsmf << 4) |
 
                 (tcesd << 8) |
                 (tcefs << 12) |
                 (dkrtwrt << 16) |
                 (reserved << 20);
-
-            return uint64Val;
         }
     }
 }

@@ -669,8 +669,7 @@ namespace Zalvodor.ViewModels
         {
             get 
             {
-                bool intelliwrite = _scheduleManager.IsIntelliWritEnabled();
-                return intelliwrite;
+                return _scheduleManager.IsIntelliWritEnabled();
             }
         }
 
@@ -820,14 +819,12 @@ namespace Zalvodor.ViewModels
 
         internal Dashboard24HrDataType DataSelectorSelectionChanged(int dataIndex)
         {
-            Dashboard24HrDataType dataType = GetDataType(dataIndex);
-            return dataType;
+            return GetDataType(dataIndex);
         }
 
         private Dashboard24HrDataType GetDataType(int dataIndex)
         {
-            Dashboard24HrDataType hourDataType = (Dashboard24HrDataType)(dataIndex + 1);
-            return hourDataType;
+            return (Dashboard24HrDataType)(dataIndex + 1);
         }
 
         internal DataSeries GetDataSeris(Dashboard24HrDataType dataType)
@@ -1270,7 +1267,7 @@ namespace Zalvodor.ViewModels
 
 
                 var ds = new DashBoardReportDataSet.ChartsDataTable();
-                var row = ds.AddChartsRow(
+                ds.AddChartsRow(
                     _24HourTotalIOBits
                     , _24HourReadIOElimBits
                     , _24HourReadIOPctBits

@@ -111,8 +111,8 @@ namespace Zalvodor.ViewModels
             get
             {
                 var storageClassification = _diskHealthData.GetTypeOfDisk();
-                String diskModel = _diskHealthData.GetInterfaceType();
-                return (IsHDD ? storageClassification + " – " + diskModel : storageClassification);
+                String interfaceType = _diskHealthData.GetInterfaceType();
+                return (IsHDD ? storageClassification + " – " + interfaceType : storageClassification);
             }
         }
 

@@ -52,11 +52,11 @@ namespace Zalvodor.ViewModels
             DashboardDataMgr.OnUpdatedDashboardData += ((sender, args) => Execute.OnUIThread(DashboardMgrOnUpdatedDashboardData));
 
             // setup default to Last 7 Days and full day
-            int _startInDays = 7;
-            int hourSelectionIndex = (int)DashboardHourType.DASHBOARD_FULL_DAY;
+            int dayType = 7;
+            int hourType = (int)DashboardHourType.DASHBOARD_FULL_DAY;
             int peakType = (int)DashboardPeakType.DASHBOARD_START_DATE;
 
-            _dashboardManager.RequestDashboardData(_startInDays, 0, 0, hourSelectionIndex, 0, 0, peakType);
+            _dashboardManager.RequestDashboardData(dayType, 0, 0, hourType, 0, 0, peakType);
             _daySelectionIndex = 0;
             _hourSelectionIndex = 0;
             _requestedDashboardData = true;

@@ -52,7 +52,7 @@ namespace Zalvodor.ViewModels
             DashboardDataMgr.OnUpdatedDashboardData += ((sender, args) => Execute.OnUIThread(DashboardMgrOnUpdatedDashboardData));
 
             // setup default to Last 7 Days and full day
-            int dayType = 7;
+            int dayType = (int)DashboardDayType.DASHBOARD_7_DAYS;
             int hourType = (int)DashboardHourType.DASHBOARD_FULL_DAY;
             int peakType = (int)DashboardPeakType.DASHBOARD_START_DATE;
 

@@ -92,10 +92,7 @@ namespace Zalvodor.ViewModels
         {
             get
             {
-                List<String> volumeStdGuid = _diskHealthData.volumeGuidList;
-                List<String> volumeGuidList = volumeStdGuid.Select(CommonFunctions.StandardizeGuidFormat).ToList();
-                
-                return volumeGuidList;
+                return _diskHealthData.volumeGuidList.Select(CommonFunctions.StandardizeGuidFormat).ToList();
             }
         }
 
@@ -114,8 +111,8 @@ namespace Zalvodor.ViewModels
             get
             {
                 var storageClassification = _diskHealthData.GetTypeOfDisk();
-                String diskModel = _diskHealthData.GetInterfaceType();
-                return (IsHDD ? storageClassification + " – " + diskModel : storageClassification);
+                String interfaceType = _diskHealthData.GetInterfaceType();
+                return (IsHDD ? storageClassification + " – " + interfaceType : storageClassification);
             }
         }
 

@@ -52,11 +52,11 @@ namespace Zalvodor.ViewModels
             DashboardDataMgr.OnUpdatedDashboardData += ((sender, args) => Execute.OnUIThread(DashboardMgrOnUpdatedDashboardData));
 
             // setup default to Last 7 Days and full day
-            int _startInDays = 7;
-            int hourSelectionIndex = (int)DashboardHourType.DASHBOARD_FULL_DAY;
+            int dayType = (int)DashboardDayType.DASHBOARD_7_DAYS;
+            int hourType = (int)DashboardHourType.DASHBOARD_FULL_DAY;
             int peakType = (int)DashboardPeakType.DASHBOARD_START_DATE;
 
-            _dashboardManager.RequestDashboardData(_startInDays, 0, 0, hourSelectionIndex, 0, 0, peakType);
+            _dashboardManager.RequestDashboardData(dayType, 0, 0, hourType, 0, 0, peakType);
             _daySelectionIndex = 0;
             _hourSelectionIndex = 0;
             _requestedDashboardData = true;
@@ -669,8 +669,7 @@ namespace Zalvodor.ViewModels
         {
             get 
             {
-                bool intelliwrite = _scheduleManager.IsIntelliWritEnabled();
-                return intelliwrite;
+                return _scheduleManager.IsIntelliWritEnabled();
             }
         }
 
@@ -820,14 +819,12 @@ namespace Zalvodor.ViewModels
 
         internal Dashboard24HrDataType DataSelectorSelectionChanged(int dataIndex)
         {
-            Dashboard24HrDataType dataType = GetDataType(dataIndex);
-            return dataType;
+            return GetDataType(dataIndex);
         }
 
         private Dashboard24HrDataType GetDataType(int dataIndex)
         {
-            Dashboard24HrDataType hourDataType = (Dashboard24HrDataType)(dataIndex + 1);
-            return hourDataType;
+            return (Dashboard24HrDataType)(dataIndex + 1);
         }
 
         internal DataSeries GetDataSeris(Dashboard24HrDataType dataType)
@@ -1270,7 +1267,7 @@ namespace Zalvodor.ViewModels
 
 
                 var ds = new DashBoardReportDataSet.ChartsDataTable();
-                var row = ds.AddChartsRow(
+                ds.AddChartsRow(
                     _24HourTotalIOBits
                     , _24HourReadIOElimBits
                     , _24HourReadIOPctBits

@@ -76,7 +76,7 @@ namespace Zalvodor.ViewModels
       Shell.ShowActivityMonitor(ActivtyMonitorSection.IOAverages);
     }
 
-    public void ShowAverageIOTimeImprovement2()
+    public void ShowAverageIOThroughputImprovement()
     {
       Shell.ShowActivityMonitor(ActivtyMonitorSection.IOAverages);
     }

@@ -51,10 +51,10 @@ namespace Zalvodor.ViewModels
         public static int GetIndexFromTime(DateTime time)
         {
             //max index is 47 for maxTime hour=23 min=30
-            DateTime time2 = time;
+            DateTime roundedTime = time;
             if (time.Minute == 59 && time.Hour < 23)
-                time2 = time.AddSeconds(1);
-            return time2.Hour*(UNITS/24) + (time2.Minute >= (24 * 60 / UNITS) ? 1 : 0);
+                roundedTime = time.AddSeconds(1);
+            return roundedTime.Hour*(UNITS/24) + (roundedTime.Minute >= (24 * 60 / UNITS) ? 1 : 0);
         }
 
         public Range GetIndexRange(DateTime start, DateTime end)

@@ -93,7 +93,7 @@ namespace Zalvodor.ViewModels
 			{
 				var date = daySchedule.Date;
 				var weekday = (WeekDayEnum)date.DayOfWeek;
-				for (int index = 0; index < 48; index++)
+				for (int index = 0; index < DaySchedule.UNITS; index++)
 				{
 					var currentTime = DateTime.Today.AddMinutes(30 * index);
 					var exclusionHourIndex = 0;
@@ -282,7 +282,7 @@ namespace Zalvodor.ViewModels
 				return;
 			}
 
-			var exclusionHours = new byte[_daySchedules.Count,48];
+			var exclusionHours = new byte[_daySchedules.Count,DaySchedule.UNITS];
 			foreach (var volume in SelectedVolumes)
 			{
 				int dayIndex = 0;
@@ -290,15 +290,15 @@ namespace Zalvodor.ViewModels
 				{
 					var curWeekdayTime = daySchedule.Date;
 					var weekday = (WeekDayEnum)curWeekdayTime.DayOfWeek;
-					for (int index = 0; index < 48; index++)
+					for (int index = 0; index < DaySchedule.UNITS; index++)
 					{
 						var currentTime = DateTime.Today.AddMinutes(30 * index);
 						switch (daySchedule.TimeSlots[index])
 						{
-							case 0:
+							case DaySchedule.SLOT_INCLUDED:
 								exclusionHours[dayIndex, index] = (byte)BoolTriple.FALSE;
 								break;
-							case 1:
+							case DaySchedule.SLOT_EXCLUDED:
 								exclusionHours[dayIndex, index] = (byte)BoolTriple.TRUE;
 								break;
 							default:
@@ -380,7 +380,7 @@ namespace Zalvodor.ViewModels
 			var status = _currentDaySchedules[dayIndex].GetStatus(timeSlotIndex);
 			//switch the status of the cell. When the user begins to move across the grid
 			//this value is used so the new cells have the same status as the initial cell
-			_selectionStatus = (byte)(status == 0 ? 1 : 0);
+			_selectionStatus = status == DaySchedule.SLOT_INCLUDED ? DaySchedule.SLOT_EXCLUDED : DaySchedule.SLOT_INCLUDED;
 
 			_currentDaySchedules[dayIndex].UpdateStatus(timeSlotIndex, _selectionStatus);
 			return _currentDaySchedules;

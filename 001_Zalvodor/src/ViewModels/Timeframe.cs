@@ -71,8 +71,7 @@ namespace Zalvodor.ViewModels
                     prevDaysList.Add(item);
             }
 
-            var collectionView = new CollectionView(prevDaysList);
-            return collectionView;
+            return new CollectionView(prevDaysList);
         }
 
         internal static CollectionView GetNoData(){
@@ -109,8 +108,7 @@ namespace Zalvodor.ViewModels
                     prevDaysList.Add(item);
             }
 
-            var collectionView = new CollectionView(prevDaysList);
-            return collectionView;
+            return new CollectionView(prevDaysList);
         }
         
         #region set

@@ -140,10 +140,9 @@ namespace Zalvodor.ViewModels
             get
             {
                 // Use Last (large) icon path for V-locity asset / other for Desktop/Zalvodor
-                string iconPath = ProductInfoHelper.IsZalvodor
+                return ProductInfoHelper.IsZalvodor
                     ? @"../Images/Background_company_image.png"
                     : @"../Images/VlocityIcon.png";
-                return iconPath;
             }
         }
     } // class

@@ -219,17 +219,15 @@ namespace Zalvodor.ViewModels
             var freeSpaceDelta = original.FreeSpace > updated.FreeSpace ? original.FreeSpace - updated.FreeSpace : updated.FreeSpace - original.FreeSpace;
             var lesserFreeSpace = freeSpaceDelta < MAX_FREESPACE_DELTA;
 
-            var result = original.DiskSize != updated.DiskSize ||
-                         original.DriveLetter != updated.DriveLetter ||
-                         original.FileSystem != updated.FileSystem ||
-                         original.MountPoint != updated.MountPoint ||
-                         original.Name != updated.Name ||
-                         original.VolumeLabel != updated.VolumeLabel ||
-                         original.VolumeName != updated.VolumeName ||
-                         original.bIsVSSEnabledVol != updated.bIsVSSEnabledVol ||
-                         !lesserFreeSpace;
-
-            return result;
+            return original.DiskSize != updated.DiskSize ||
+                   original.DriveLetter != updated.DriveLetter ||
+                   original.FileSystem != updated.FileSystem ||
+                   original.MountPoint != updated.MountPoint ||
+                   original.Name != updated.Name ||
+                   original.VolumeLabel != updated.VolumeLabel ||
+                   original.VolumeName != updated.VolumeName ||
+                   original.bIsVSSEnabledVol != updated.bIsVSSEnabledVol ||
+                   !lesserFreeSpace;
         }
 
         public string Volume
@@ -246,8 +244,7 @@ namespace Zalvodor.ViewModels
         {
             get
             {
-                var name = string.IsNullOrEmpty(DriveLetter) ? _volume.VolumeLabel : Drive;
-                return name;
+                return string.IsNullOrEmpty(DriveLetter) ? _volume.VolumeLabel : Drive;
             }
         }
 

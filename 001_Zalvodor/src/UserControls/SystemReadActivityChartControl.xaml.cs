@@ -47,14 +47,14 @@ namespace Zalvodor.UserControls
 
         private void InitSeries()
         {
-            var fromCacheSeries = new AreaChartSeries2D
+            var fromDiskSeries = new AreaChartSeries2D
             {
                 StrokeThickness = 1,
                 Color = _ioFromDiskColor,
                 FillColor = _ioFromDiskColor
             };
 
-            var fromDiskSeries = new AreaChartSeries2D
+            var fromCacheSeries = new AreaChartSeries2D
             {
                 StrokeThickness = 1,
                 Color = _ioFromCacheColor,
@@ -64,8 +64,8 @@ namespace Zalvodor.UserControls
             // Clearing first drops any series the markup defined, so there are exactly two
             // configs, in this order.
             chartControl.ChartSeriesConfig.Clear();
-            chartControl.ChartSeriesConfig.Add(fromCacheSeries);
             chartControl.ChartSeriesConfig.Add(fromDiskSeries);
+            chartControl.ChartSeriesConfig.Add(fromCacheSeries);
 
             // One empty data series of size 24 is added for each config, so the chart has matching
             // data before any real data arrives.

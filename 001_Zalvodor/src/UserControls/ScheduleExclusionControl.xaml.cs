@@ -202,11 +202,11 @@ namespace Zalvodor.UserControls
 
         private void AddBoxes(int dayIndex)
         {
-            _boxes[dayIndex] = new ScheduleBoxControl[48];
+            _boxes[dayIndex] = new ScheduleBoxControl[DaySchedule.UNITS];
             DaySchedule daySchedule = _schedule.GetDaySchedule(dayIndex);
             StackPanel stack = GetDayStack(dayIndex);
 
-            for (int i = 0;  i < 48;  i++)
+            for (int i = 0;  i < DaySchedule.UNITS;  i++)
             {
                 // Each box gets its TimeSlot from the day's schedule plus its DayIndex, which the
                 // mouse handlers use to address the Schedule.
@@ -244,7 +244,7 @@ namespace Zalvodor.UserControls
 
         private void UpdateStatus(int dayIndex, byte[] status) 
         {
-            for (int i = 0;  i < 48;  i++)
+            for (int i = 0;  i < DaySchedule.UNITS;  i++)
                 _boxes[dayIndex][i].ScheduleStatus = status[i];
         }
 

@@ -248,7 +248,7 @@ namespace Zalvodor.Charts
         public static readonly DependencyProperty MinXProperty =
             DependencyProperty.Register("MinX",
             typeof(Double), typeof(AreaChartControl),
-            new UIPropertyMetadata((double)0.0));
+            new UIPropertyMetadata(0.0));
 
         public Double MinX
         {
@@ -259,7 +259,7 @@ namespace Zalvodor.Charts
         public static readonly DependencyProperty MaxXProperty =
             DependencyProperty.Register("MaxX",
             typeof(Double), typeof(AreaChartControl),
-            new UIPropertyMetadata((double)10.0));
+            new UIPropertyMetadata(10.0));
 
         public Double MaxX
         {
@@ -270,7 +270,7 @@ namespace Zalvodor.Charts
         public static readonly DependencyProperty MinYProperty =
             DependencyProperty.Register("MinY",
             typeof(Double), typeof(AreaChartControl),
-            new UIPropertyMetadata((double)0.0));
+            new UIPropertyMetadata(0.0));
 
         public Double MinY
         {
@@ -281,7 +281,7 @@ namespace Zalvodor.Charts
         public static readonly DependencyProperty MaxYProperty =
             DependencyProperty.Register("MaxY",
             typeof(Double), typeof(AreaChartControl),
-            new UIPropertyMetadata((double)10.0));
+            new UIPropertyMetadata(10.0));
 
         public Double MaxY
         {

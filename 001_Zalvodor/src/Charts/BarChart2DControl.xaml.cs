@@ -115,27 +115,27 @@ namespace Zalvodor.Charts
 
     public static readonly DependencyProperty MaxXProperty =
                   DependencyProperty.Register("MaxX", typeof(double), typeof(BarChart2DControl),
-                    new UIPropertyMetadata((double)10.0));
+                    new UIPropertyMetadata(10.0));
 
     public static readonly DependencyProperty MaxYProperty =
                 DependencyProperty.Register("MaxY", typeof(double), typeof(BarChart2DControl),
-                  new UIPropertyMetadata((double)10.0));
+                  new UIPropertyMetadata(10.0));
 
     public static readonly DependencyProperty MinorTickXProperty =
             DependencyProperty.Register("MinorTickX", typeof(double), typeof(BarChart2DControl),
-              new UIPropertyMetadata((double)1.0));
+              new UIPropertyMetadata(1.0));
 
     public static readonly DependencyProperty MinorTickYProperty =
               DependencyProperty.Register("MinorTickY", typeof(double), typeof(BarChart2DControl),
-                new UIPropertyMetadata((double)1.0));
+                new UIPropertyMetadata(1.0));
 
     public static readonly DependencyProperty MajorTickXProperty =
                 DependencyProperty.Register("MajorTickX", typeof(double), typeof(BarChart2DControl),
-                  new UIPropertyMetadata((double)2.0));
+                  new UIPropertyMetadata(2.0));
 
     public static readonly DependencyProperty MajorTickYProperty =
                 DependencyProperty.Register("MajorTickY", typeof(double), typeof(BarChart2DControl),
-                  new UIPropertyMetadata((double)2.0));
+                  new UIPropertyMetadata(2.0));
 
     public static readonly DependencyProperty HideFirstTickXProperty =
               DependencyProperty.Register("HideFirstTickX", typeof(bool), typeof(BarChart2DControl), new UIPropertyMetadata(false));

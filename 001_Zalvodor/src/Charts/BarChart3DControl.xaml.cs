@@ -30,7 +30,7 @@ namespace Zalvodor.Charts
                                         new UIPropertyMetadata(5));
         public static readonly DependencyProperty AutoScaleProperty =
             DependencyProperty.Register("AutoScale", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) false));
+                                        new UIPropertyMetadata(false));
         public static readonly DependencyProperty UseMinMaxForAutoScaleProperty =
             DependencyProperty.Register("UseMinMaxForAutoScale", typeof (bool), typeof (BarChart3DControl), 
             new PropertyMetadata(false));
@@ -76,10 +76,10 @@ namespace Zalvodor.Charts
                                         new UIPropertyMetadata(null));
         public static readonly DependencyProperty GridlinesOnTopProperty =
             DependencyProperty.Register("GridlinesOnTop", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) false));
+                                        new UIPropertyMetadata(false));
         public static readonly DependencyProperty ShowGridlinesXProperty =
             DependencyProperty.Register("ShowGridlinesX", typeof(bool), typeof(BarChart3DControl),
-                                        new UIPropertyMetadata((bool) true));
+                                        new UIPropertyMetadata(true));
         public static readonly DependencyProperty ShowGridlinesYProperty =
             DependencyProperty.Register("ShowGridlinesY", typeof (bool), typeof (BarChart3DControl),
                                         new UIPropertyMetadata(true));
@@ -87,19 +87,19 @@ namespace Zalvodor.Charts
 
         public static readonly DependencyProperty ShowTickMarksXProperty =
             DependencyProperty.Register("ShowTickMarksX", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) true));
+                                        new UIPropertyMetadata(true));
 
         public static readonly DependencyProperty ShowTickMarksYProperty =
             DependencyProperty.Register("ShowTickMarksY", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) true));
+                                        new UIPropertyMetadata(true));
 
         public static readonly DependencyProperty ShowLabelsXProperty =
             DependencyProperty.Register("ShowLabelsX", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) true));
+                                        new UIPropertyMetadata(true));
 
         public static readonly DependencyProperty ShowLabelsYProperty =
             DependencyProperty.Register("ShowLabelsY", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) true));
+                                        new UIPropertyMetadata(true));
 
 
         public static readonly DependencyProperty TickMarkLocationXProperty =
@@ -149,10 +149,10 @@ namespace Zalvodor.Charts
                                         new UIPropertyMetadata(2.0));
         public static readonly DependencyProperty HideFirstTickXProperty =
             DependencyProperty.Register("HideFirstTickX", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) false));
+                                        new UIPropertyMetadata(false));
         public static readonly DependencyProperty HideFirstTickYProperty =
             DependencyProperty.Register("HideFirstTickY", typeof (bool), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((bool) false));
+                                        new UIPropertyMetadata(false));
 
 
         #region 3D Stuff
@@ -168,7 +168,7 @@ namespace Zalvodor.Charts
                                         new UIPropertyMetadata((double) 40));
         public static readonly DependencyProperty BarDepthRatioProperty =
             DependencyProperty.Register("BarDepthRatio", typeof (double), typeof (BarChart3DControl),
-                                        new UIPropertyMetadata((double) 0.5));
+                                        new UIPropertyMetadata(0.5));
         public static readonly DependencyProperty FloorBrushProperty =
             DependencyProperty.Register("FloorBrush", typeof (Brush), typeof(BarChart3DControl),
                                         new UIPropertyMetadata(new SolidColorBrush(Color.FromArgb(255,178,181,186))));

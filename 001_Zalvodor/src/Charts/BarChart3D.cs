@@ -102,9 +102,8 @@ namespace Zalvodor.Charts
 
             // Adjust the chart canvas to compensate for only minor ticks with 
             // the ratio bases on number of minor ticks and the area size.
-            Canvas fakeChartCanvas = this.ChartCanvas;
-            this.ChartWidth = fakeChartCanvas.Width;
-            this.ChartHeight = fakeChartCanvas.Height;
+            this.ChartWidth = this.ChartCanvas.Width;
+            this.ChartHeight = this.ChartCanvas.Height;
 
             if (this.BarType == BarChartType.Vertical)
             {

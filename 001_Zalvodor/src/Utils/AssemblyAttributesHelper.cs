@@ -38,9 +38,7 @@ namespace Zalvodor.Utils
                 throw new Exception("Attempted to read assembly attribute with incorrect property name");
             }
 
-            var propVal = propInfo.GetValue(attr, null).ToString();
-
-            return propVal;
+            return propInfo.GetValue(attr, null).ToString();
         }
 
         /// <summary>

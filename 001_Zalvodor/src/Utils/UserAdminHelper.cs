@@ -70,20 +70,20 @@ namespace Zalvodor.Utils
 
             try
             {
-                IntPtr hProc = IntPtr.Zero;
-                // Opens the current process token with the given access mask into hProc; a failure
+                IntPtr hToken = IntPtr.Zero;
+                // Opens the current process token with the given access mask into hToken; a failure
                 // is only logged and the code carries on.
-                OpenProcessToken(GetCurrentProcess(), 0x0008, ref hProc);
-                if (hProc == IntPtr.Zero)
+                OpenProcessToken(GetCurrentProcess(), 0x0008, ref hToken);
+                if (hToken == IntPtr.Zero)
                 {
                     LogHelper.Log("IsAdmin: Failed to OpenProcessToken");
                 }
                 int tokenInformationLength = 0;
                 // The first call passes no buffer so it only reports the needed size in
                 // tokenInformationLength; the second call fills a buffer of that size.
-                GetTokenInformation(hProc, 2, IntPtr.Zero, 0, ref tokenInformationLength);
+                GetTokenInformation(hToken, 2, IntPtr.Zero, 0, ref tokenInformationLength);
                 IntPtr buf = Marshal.AllocHGlobal(tokenInformationLength);
-                if (!GetTokenInformation(hProc, 2, buf, tokenInformationLength, ref tokenInformationLength))
+                if (!GetTokenInformation(hToken, 2, buf, tokenInformationLength, ref tokenInformationLength))
                 {
                     LogHelper.Log("IsAdmin: Failed to GetTokenInformation");
                 }
@@ -100,13 +100,13 @@ namespace Zalvodor.Utils
                     if (IsWellKnownSid(si.Sid, 26))
                     {
                         Marshal.FreeHGlobal(buf);
-                        CloseHandle(hProc);
+                        CloseHandle(hToken);
                         return true;
                     }
                     sidAndAttribsOffset += Marshal.SizeOf(typeof(_SID_AND_ATTRIBUTES));
                 }
                 Marshal.FreeHGlobal(buf);
-                CloseHandle(hProc);
+                CloseHandle(hToken);
             }
             catch (Exception ex)
             {

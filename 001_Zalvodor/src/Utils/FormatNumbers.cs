@@ -152,24 +152,24 @@ namespace Zalvodor.Utils
         public static string format3Digits(ulong value)
         {
             string retStr = "";
-            ulong val1 = 0;
-            ulong val2 = 0;
+            ulong integerPart = 0;
+            ulong fractionPart = 0;
 
             // break into decimal parts
-            val1 = value / 1000; // digits before '.'
-            val2 = value % 1000; // digits after '.'
+            integerPart = value / 1000; // digits before '.'
+            fractionPart = value % 1000; // digits after '.'
 
             // put the digits before '.'
-            retStr = val1.ToString() + '.';
+            retStr = integerPart.ToString() + '.';
 
             // pad to the left upto 2 digits
-            if (val2 < 100)
+            if (fractionPart < 100)
                 retStr += '0';
-            if (val2 < 10)
+            if (fractionPart < 10)
                 retStr += '0';
 
             // put the tail (the digits after '.')
-            retStr += val2;
+            retStr += fractionPart;
 
             return (retStr);
         }
@@ -177,26 +177,26 @@ namespace Zalvodor.Utils
         public static string format3Digits1024(ulong value)
         {
             string retStr = "";
-            ulong val1 = 0;
-            ulong val2 = 0;
+            ulong integerPart = 0;
+            ulong fractionPart = 0;
 
             // break into decimal parts
-            val1 = value / 1024; // digits before '.'
+            integerPart = value / 1024; // digits before '.'
             // The remainder is scaled to thousandths and truncated, so 1536 gives "1.500" and the
             // fraction never exceeds 999.
-            val2 = (value % 1024) * 1000 / 1024; // digits after '.'
+            fractionPart = (value % 1024) * 1000 / 1024; // digits after '.'
 
             // put the digits before '.'
-            retStr = val1.ToString() + '.';
+            retStr = integerPart.ToString() + '.';
 
             // pad to the left upto 2 digits
-            if (val2 < 100)
+            if (fractionPart < 100)
                 retStr += '0';
-            if (val2 < 10)
+            if (fractionPart < 10)
                 retStr += '0';
 
             // put the tail (the digits after '.')
-            retStr += val2;
+            retStr += fractionPart;
 
             return (retStr);
         }

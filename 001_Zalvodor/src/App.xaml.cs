@@ -424,7 +424,7 @@ namespace Zalvodor
 
 					if (string.IsNullOrEmpty(netServicePort))
 					{
-						netServicePort = "8256"; // Default port
+						netServicePort = AppConstants.NetApiServiceName; // Default port
 					}
 
 					LogHelper.Log(LogLevel.Debug, "Starting Net service on port: " + netServicePort);

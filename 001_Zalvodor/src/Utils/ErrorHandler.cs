@@ -84,7 +84,7 @@ namespace Zalvodor.Utils
                     }
                     else
                     {
-                        sbInvalidEmails.Append('•').Append(' ').Append(emailNoWhitespace).Append(Environment.NewLine);
+                        sbInvalidEmails.Append(AppConstants.Bullet).Append(' ').Append(emailNoWhitespace).Append(Environment.NewLine);
                     }
                 }
             }

@@ -31,16 +31,16 @@ namespace Zalvodor.Utils
             data.Add(dataSeries);
             return GenerateBitmapForReport(printChart, data, dataContext);
         }
-        public static byte[] GenerateBitmapForReport2(IChartControl printChart, DataSeries dataSeries, object dataContext)
+        public static byte[] GenerateNarrowBitmapForReport(IChartControl printChart, DataSeries dataSeries, object dataContext)
         {
             List<DataSeries> data = new List<DataSeries>();
             data.Add(dataSeries);
-            return GenerateBitmapForReport2(printChart, data, dataContext);
+            return GenerateNarrowBitmapForReport(printChart, data, dataContext);
         }
 
         // the following version supposed to generate a bitmap large enough for charts
         // ie. 600ish wide vs 700ish wide
-        private static byte[] GenerateBitmapForReport2(IChartControl printChart, List<DataSeries> data, object dataContext)
+        private static byte[] GenerateNarrowBitmapForReport(IChartControl printChart, List<DataSeries> data, object dataContext)
         {
             // Narrower variant of GenerateBitmapForReport; every step matches it except the fixed
             // width.

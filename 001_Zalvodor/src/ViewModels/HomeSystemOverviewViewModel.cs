@@ -1215,55 +1215,55 @@ namespace Zalvodor.ViewModels
                 var dss = new List<ReportDataSource>();
                 DashBoard24HourChartControl control = new DashBoard24HourChartControl();
                 control.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_TOTAL_IO_ELIM_COUNT);
-                var _24HourTotalIOBits = PrintHelper.GenerateBitmapForReport2(control, GetDataSeris(Dashboard24HrDataType._24HR_TOTAL_IO_ELIM_COUNT), this);
+                var _24HourTotalIOBits = PrintHelper.GenerateNarrowBitmapForReport(control, GetDataSeris(Dashboard24HrDataType._24HR_TOTAL_IO_ELIM_COUNT), this);
 
                 DashBoard24HourChartControl control2 = new DashBoard24HourChartControl();
                 control2.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_READ_IO_ELIM_COUNT);
-                var _24HourReadIOElimBits = PrintHelper.GenerateBitmapForReport2(control2, GetDataSeris(Dashboard24HrDataType._24HR_READ_IO_ELIM_COUNT), this);
+                var _24HourReadIOElimBits = PrintHelper.GenerateNarrowBitmapForReport(control2, GetDataSeris(Dashboard24HrDataType._24HR_READ_IO_ELIM_COUNT), this);
 
                 DashBoard24HourChartControl control3 = new DashBoard24HourChartControl();
                 control3.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_READ_IO_PCT);
-                var _24HourReadIOPctBits = PrintHelper.GenerateBitmapForReport2(control3, GetDataSeris(Dashboard24HrDataType._24HR_READ_IO_PCT), this);
+                var _24HourReadIOPctBits = PrintHelper.GenerateNarrowBitmapForReport(control3, GetDataSeris(Dashboard24HrDataType._24HR_READ_IO_PCT), this);
 
                 DashBoard24HourChartControl control4 = new DashBoard24HourChartControl();
                 control4.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_WRITE_IO_ELIM_COUNT);
-                var _24HourWriteIOElimBits = PrintHelper.GenerateBitmapForReport2(control4, GetDataSeris(Dashboard24HrDataType._24HR_WRITE_IO_ELIM_COUNT), this);
+                var _24HourWriteIOElimBits = PrintHelper.GenerateNarrowBitmapForReport(control4, GetDataSeris(Dashboard24HrDataType._24HR_WRITE_IO_ELIM_COUNT), this);
 
                 DashBoard24HourChartControl control5 = new DashBoard24HourChartControl();
                 control5.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_WRITE_IO_PCT);
-                var _24HourWriteIOPctBits = PrintHelper.GenerateBitmapForReport2(control5, GetDataSeris(Dashboard24HrDataType._24HR_WRITE_IO_PCT), this);
+                var _24HourWriteIOPctBits = PrintHelper.GenerateNarrowBitmapForReport(control5, GetDataSeris(Dashboard24HrDataType._24HR_WRITE_IO_PCT), this);
 
                 DashBoard24HourChartControl control6 = new DashBoard24HourChartControl();
                 control6.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_IOSAVED_SEC);
-                var _24HourIOSavedBits = PrintHelper.GenerateBitmapForReport2(control6, GetDataSeris(Dashboard24HrDataType._24HR_IOSAVED_SEC), this);
+                var _24HourIOSavedBits = PrintHelper.GenerateNarrowBitmapForReport(control6, GetDataSeris(Dashboard24HrDataType._24HR_IOSAVED_SEC), this);
 
                 DashBoard24HourChartControl control7 = new DashBoard24HourChartControl();
                 control7.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_FRAG_PREVENTED);
-                var _24HourFragmentPreventedBits = PrintHelper.GenerateBitmapForReport2(control7, GetDataSeris(Dashboard24HrDataType._24HR_FRAG_PREVENTED), this);
+                var _24HourFragmentPreventedBits = PrintHelper.GenerateNarrowBitmapForReport(control7, GetDataSeris(Dashboard24HrDataType._24HR_FRAG_PREVENTED), this);
 
                 DashBoard24HourChartControl control8 = new DashBoard24HourChartControl();
                 control8.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_IOPS);
-                var _24HourIOPSBits = PrintHelper.GenerateBitmapForReport2(control8, GetDataSeris(Dashboard24HrDataType._24HR_IOPS), this);
+                var _24HourIOPSBits = PrintHelper.GenerateNarrowBitmapForReport(control8, GetDataSeris(Dashboard24HrDataType._24HR_IOPS), this);
 
                 DashBoard24HourChartControl control9 = new DashBoard24HourChartControl();
                 control9.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_THROUGHPUT_MB);
-                var _24HourThroughputMBPerSecBits = PrintHelper.GenerateBitmapForReport2(control9, GetDataSeris(Dashboard24HrDataType._24HR_THROUGHPUT_MB), this);
+                var _24HourThroughputMBPerSecBits = PrintHelper.GenerateNarrowBitmapForReport(control9, GetDataSeris(Dashboard24HrDataType._24HR_THROUGHPUT_MB), this);
 
                 DashBoard24HourChartControl control10 = new DashBoard24HourChartControl();
                 control10.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_IORT);
-                var _24HourIORTBits = PrintHelper.GenerateBitmapForReport2(control10, GetDataSeris(Dashboard24HrDataType._24HR_IORT), this);
+                var _24HourIORTBits = PrintHelper.GenerateNarrowBitmapForReport(control10, GetDataSeris(Dashboard24HrDataType._24HR_IORT), this);
 
                 DashBoard24HourChartControl control11 = new DashBoard24HourChartControl();
                 control11.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_POCT_READ);
-                var _24HourReadWritePctBits = PrintHelper.GenerateBitmapForReport2(control11, GetDataSeris(Dashboard24HrDataType._24HR_POCT_READ), this);
+                var _24HourReadWritePctBits = PrintHelper.GenerateNarrowBitmapForReport(control11, GetDataSeris(Dashboard24HrDataType._24HR_POCT_READ), this);
 
                 DashBoard24HourChartControl control12 = new DashBoard24HourChartControl();
                 control12.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_THROUGHPUT_GB);
-                var _24HourThrouphputTotalGBBits = PrintHelper.GenerateBitmapForReport2(control12, GetDataSeris(Dashboard24HrDataType._24HR_THROUGHPUT_GB), this);
+                var _24HourThrouphputTotalGBBits = PrintHelper.GenerateNarrowBitmapForReport(control12, GetDataSeris(Dashboard24HrDataType._24HR_THROUGHPUT_GB), this);
 
                 DashBoard24HourChartControl control13 = new DashBoard24HourChartControl();
                 control13.chartControl.DisplayFormatY = GetYFormater(Dashboard24HrDataType._24HR_CACHE_HIT_SIZE_GB);
-                var _24HourDataFrmCSHBits = PrintHelper.GenerateBitmapForReport2(control13, GetDataSeris(Dashboard24HrDataType._24HR_CACHE_HIT_SIZE_GB), this);
+                var _24HourDataFrmCSHBits = PrintHelper.GenerateNarrowBitmapForReport(control13, GetDataSeris(Dashboard24HrDataType._24HR_CACHE_HIT_SIZE_GB), this);
 
 
                 var ds = new DashBoardReportDataSet.ChartsDataTable();

@@ -13,7 +13,7 @@ using Zalvodor.ViewModels;
 namespace Zalvodor.Tests
 {
     /// <summary>
-    /// The disk health details and disk alert report screens (issue 8): which of the engine's S.M.A.R.T. details and
+    /// The disk health details and disk alert report screens: which of the engine's S.M.A.R.T. details and
     /// alerts they show for the chosen disk and level. The engine is played through RpcCommMgr.CallBack; requests are
     /// read from the MRPC stand-in's log (MRPC_LOG).
     /// </summary>

@@ -17,7 +17,7 @@ using Zalvodor.ViewModels;
 namespace Zalvodor.Tests
 {
     /// <summary>
-    /// The settings and disk health screens (issue 8): what their view models make of the managers' data and what
+    /// The settings and disk health screens: what their view models make of the managers' data and what
     /// reaches the engine when they save. The engine is played through RpcCommMgr.CallBack; what the UI sends is read
     /// from the MRPC stand-in's log (MRPC_LOG). The view models take their managers from the program's MEF
     /// Container, composed here with the parts they use.

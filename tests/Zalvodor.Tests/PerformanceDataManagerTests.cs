@@ -15,12 +15,12 @@ namespace Zalvodor.Tests
     /// The engine's answers (XML given to RpcCommMgr.CallBack) reaching the data managers and the data the view models read.
     /// </summary>
     [Collection("Engine")]
-    public class ManagerATests : IDisposable
+    public class PerformanceDataManagerTests : IDisposable
     {
         private const string Guid = "{11111111-2222-3333-4444-555555555555}";
-        private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "ManagerATests-" + System.Guid.NewGuid().ToString("N") + ".log");
+        private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "PerformanceDataManagerTests-" + System.Guid.NewGuid().ToString("N") + ".log");
 
-        public ManagerATests()
+        public PerformanceDataManagerTests()
         {
             Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
         }

@@ -19,12 +19,12 @@ namespace Zalvodor.Tests
     /// land in the data the view models read.
     /// </summary>
     [Collection("Engine")]
-    public class ManagerBTests : IDisposable
+    public class SettingsDataManagerTests : IDisposable
     {
         private const string Guid = "{0A0B0C0D-1111-2222-3333-444455556666}";
-        private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "ManagerBTests-" + System.Guid.NewGuid().ToString("N") + ".log");
+        private readonly string _mrpcLog = Path.Combine(Path.GetTempPath(), "SettingsDataManagerTests-" + System.Guid.NewGuid().ToString("N") + ".log");
 
-        public ManagerBTests()
+        public SettingsDataManagerTests()
         {
             Environment.SetEnvironmentVariable("MRPC_LOG", _mrpcLog);
         }
